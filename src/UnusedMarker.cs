@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members and is internal.
+/// </summary>
+internal class UnusedMarker
+{
+}
