@@ -1,0 +1,15 @@
+// Engine stand-in: animation, audio and rendering components (headless replacements for Unity's). Placeholder holders.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Animation : Behaviour { internal static void AdvanceAll(float dt) { } }
+	public class AudioSource : Behaviour { internal static void AdvanceAll(float dt) { } }
+	public static class AudioListener { public static float volume = 1f; public static bool pause; }
+	public class Renderer : Component { internal static void UpdateVisibility() { } }
+	public class MeshRenderer : Renderer { }
+	public class Camera : Behaviour { }
+	public class ParticleEmitter : Component { }
+	public class GUITexture : Behaviour { }
+	public class AnimationCurve { }
+}

@@ -1,0 +1,10 @@
+// Engine stand-in: physics (headless replacement for Unity's). Placeholder.
+namespace UnityEngine
+{
+	public class Collider : Component { }
+	public class BoxCollider : Collider { }
+	public class SphereCollider : Collider { }
+	public class CapsuleCollider : Collider { }
+	public class Rigidbody : Component { }
+	public static class Physics { internal static void Step(float dt) { } internal static void ResetAll() { } }
+}
