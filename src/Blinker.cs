@@ -24,8 +24,7 @@ public class Blinker : MonoBehaviour {
 
 			if( target != null )
 			{
-				// Each target brings in its own children's renderers, so a whole sub-tree blinks.
-				renderers.AddRange(target.gameObject.GetComponentsInChildren<Renderer>());
+				renderers.Add(target);
 			}
 		}
 
@@ -38,8 +37,6 @@ public class Blinker : MonoBehaviour {
 
                 if (target != null)
                 {
-                    // With blinkChildren set, every renderer is added a second time; Update only
-                    // sets enabled, so duplicates do nothing more.
                     renderers.AddRange(target.gameObject.GetComponentsInChildren<Renderer>());
                 }
             }

@@ -259,6 +259,7 @@ public class CharlieShooting : MonoBehaviour
         {
             dangerEffectInstance.transform.parent = null;
             ObjectPoolManager.DestroyPooled(dangerEffectInstance);
+            dangerEffectInstance = null;
         }
     }
     void ShootHarmless()

@@ -153,13 +153,11 @@ public class EmitOnce : MonoBehaviour
 
 							if (velocity.sqrMagnitude > 0)
 							{
-								// These limits are checked against the squared speed but applied
-								// as a plain length.
-								if (velocity.sqrMagnitude < minSpawnVelocity)
+								if (velocity.magnitude < minSpawnVelocity)
 								{
 									velocity = velocity.normalized * minSpawnVelocity;
 								}
-								else if (velocity.sqrMagnitude > maxSpawnVelocity)
+								else if (velocity.magnitude > maxSpawnVelocity)
 								{
 									velocity = velocity.normalized * maxSpawnVelocity;
 								}

@@ -142,13 +142,12 @@ public class FollowXYZs : MonoBehaviour {
 			return Vector3.zero;
 		}
 		Vector3 averagePosition = Vector3.zero;
+		int count = 0;
 		for(int i = 0; i < followObjects.Length; i++){
 			GameObject go = followObjects[i];
-			if(go != null) averagePosition += go.transform.position; 
+			if(go != null) { averagePosition += go.transform.position; count++; }
 		}
-		// Destroyed entries add nothing but still count in the length, which pulls the result
-		// toward the origin; e.g. (4,0,0), (2,0,0) and one null give (2,0,0).
-		return averagePosition / followObjects.Length;
+		return count == 0 ? Vector3.zero : averagePosition / count;
 	}
 		
 	//update position in fixed time, this makes your script be in sync with the physics update

@@ -258,11 +258,12 @@ public class Health : MonoBehaviour
             }
         }
 
-        // Any damage taken while alive halts regeneration; nothing shown here restarts it, since
-        // StartRegeneration has no caller in this file.
+        // Any damage taken while alive halts regeneration; it starts again after regenerationDelay.
         if (Alive() && regenerateHealth)
         {
             StopRegeneration();
+            CancelInvoke("StartRegeneration");
+            Invoke("StartRegeneration", regenerationDelay);
         }
     }
 

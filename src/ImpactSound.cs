@@ -29,10 +29,7 @@ public class ImpactSound : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The name does not match Unity's OnTriggerEnter, so the engine never calls this.
-    /// </summary>
-    void OnTiggerEnter(Collider otherCollider)
+    void OnTriggerEnter(Collider otherCollider)
     {
         PlaySound(1f);
     }

@@ -114,15 +114,14 @@ public class LevelSelectButtons : MonoBehaviour
     /// </remarks>
     public void DisplayLevelsFromChapter(int chapterIndex)
     {
+        currentChapter = chapterIndex;
+
 		//nothing to display until the level data has been set up
 		if (levelData == null)
 		{
-			// levelData is set in Start, so chapter calls made before Start do nothing;
-			// OnLevelDataLoaded repeats the last chapter later.
+			// levelData is set in Start, so OnLevelDataLoaded repeats this chapter later.
 			return;
 		}
-		
-        currentChapter = chapterIndex;
 
         // determine what chapter that is, and get the levels from that chapter
         int[] chapterLevels = levelData.GetChapterLevelIndices(chapterIndex);

@@ -292,7 +292,7 @@ public class MusicController : MonoBehaviour
 		musicSource.Stop();
 		internalFadeInLength = nextInternalFadeInLength;
 		nextInternalFadeInLength = fadeInLength;
-		if(nextTrack != null)
+		if(newTrack != null)
 		{
 			musicSource.clip = newTrack;
 			musicSource.loop = loopNext;

@@ -78,10 +78,6 @@ public class PickupItem : MonoBehaviour {
 			}
 		}
 		
-		if (infoMessage != null && pickupMessage != string.Empty) {
-			infoMessage.Display(pickupMessage, true, false);
-		}
-		
 		// Infinite pickups stay visible and never set pickedUp, so they can be collected again and
 		// Disable leaves them active.
 		if (!infinitePickups) {
@@ -94,10 +90,15 @@ public class PickupItem : MonoBehaviour {
 			pickedUp = true;
 		}
 		
-		// Runs after the shared effects and message, before OnPickedUp is broadcast to other
-		// components.
+		// Runs after the shared effects, before the message and before OnPickedUp is broadcast to
+		// other components.
 		PickedUpSpecific();
 		
+		if (infoMessage != null && pickupMessage != string.Empty) {
+			infoMessage.Display(pickupMessage, true, false);
+		}
+		
+
 		SendMessage("OnPickedUp", SendMessageOptions.DontRequireReceiver);
 	}
 	

@@ -15,8 +15,7 @@ public class PlaySoundOnEnter : MonoBehaviour {
 	
 	void Awake() {
 		if (targetAudio == null && audioTag != null) {
-			// Assumes an object tagged Player exists, whatever audioTag holds.
-			targetAudio = GameObject.FindWithTag("Player").audio;
+			targetAudio = GameObject.FindWithTag(audioTag).audio;
 		}
 		
 		if (targetAudio == null) {

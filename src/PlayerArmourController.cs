@@ -46,7 +46,7 @@ public class PlayerArmourController : MonoBehaviour
 
 	public bool FullArmour()
     {
-		return HasArmour() && HasHelmet();
+		return HasKevlar() && HasHelmet();
     }
 
     /// <summary>

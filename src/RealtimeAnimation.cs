@@ -55,13 +55,9 @@ public class RealtimeAnimation : MonoBehaviour {
 				}
 				
 				if( realTimeAnimation ){
-					// With globalSync the time is set to the delta itself, not added to it, so
-					// synced states stay at a per-frame value rather than accumulating.
-					animationState.time  = globalSync ? DeltaRealtime.deltaRealtime : animationState.time + DeltaRealtime.deltaRealtime;
+					animationState.time  = globalSync ? Time.realtimeSinceStartup : animationState.time + DeltaRealtime.deltaRealtime;
 				} else {
-					// Without globalSync the whole of Time.time is added each frame, not a delta,
-					// so time grows faster the longer the game runs.
-					animationState.time  = globalSync ? Time.time : animationState.time + Time.time;
+					animationState.time  = globalSync ? Time.time : animationState.time + Time.deltaTime;
 				}
 			}
 		} else {
@@ -75,9 +71,9 @@ public class RealtimeAnimation : MonoBehaviour {
 					}
 				
 					if( realTimeAnimation ){
-						animationState.time  = globalSync ? DeltaRealtime.deltaRealtime : animationState.time + DeltaRealtime.deltaRealtime;
+						animationState.time  = globalSync ? Time.realtimeSinceStartup : animationState.time + DeltaRealtime.deltaRealtime;
 					} else {
-						animationState.time  = globalSync ? Time.time : animationState.time + Time.time;
+						animationState.time  = globalSync ? Time.time : animationState.time + Time.deltaTime;
 					}
 					
 				}

@@ -132,7 +132,7 @@ public class SpawnObject : MonoBehaviour
 		}
 	}
 
-	private void OnTiggerEnter()
+	private void OnTriggerEnter()
 	{
 		if (this.spawnOn == SpawnObject.SpawnOn.Trigger)
 		{
