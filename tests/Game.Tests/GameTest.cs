@@ -11,6 +11,7 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Host.Reset();
+		GameCenterBinding.ResetForTest();
 		Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 	}
 

@@ -5,7 +5,6 @@ using Xunit;
 /// <summary>J02: level progress (scores, unlocks, medals, popups shown) is saved and read back at the next start.</summary>
 public class J02_LevelProgressTests : GameTest
 {
-	public J02_LevelProgressTests() { GameCenterBinding.ResetForTest(); }
 
 	// The persistent root as the game holds it: the manager with its LevelData children, the popup data and
 	// the listener that sends OnAuthenticationChanged when it is enabled.

@@ -3,16 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>J03: chapter scores go to Game Center and their rank comes back; failed reports wait for a later session.</summary>
-public class J03_GameCenterTests : GameTest, IDisposable
+public class J03_GameCenterTests : GameTest
 {
-	public J03_GameCenterTests() { GameCenterBinding.ResetForTest(); }
-
-	public new void Dispose()
-	{
-		GameCenterBinding.ResetForTest();
-		base.Dispose();
-	}
-
 	// The persistent root as the game holds it: Game Center sign-in at wake, the level data, the score
 	// reporter and the listener that tells both who is signed in.
 	static PersistantLevelDataManager Root()
@@ -71,6 +63,11 @@ public class J03_GameCenterTests : GameTest, IDisposable
 	[Fact]
 	public void J03_GameCenter_FailedReportIsSavedOnFocusLossAndSentNextSession()
 	{
+		// The player's report files from an earlier session (empty), so this session keeps its reports.
+		string player = new MD5.MD5 { Value = "player" }.FingerPrint;
+		EasySave.crcCheckOn = true;
+		EasySave.save(new long[0], player + "ScoreReportScores.file", EasySave.Mode.Overwrite);
+		EasySave.save(new string[0], player + "ScoreReportLIDs.file", EasySave.Mode.Overwrite);
 		GameCenterBinding.SignInForTest("player");
 		GameCenterBinding.FailReportsForTest(true);
 		var manager = Root();
