@@ -40,7 +40,6 @@ namespace UnityEngine
 			timeValue = fixedTimeValue = deltaValue = unscaledDelta = realtime = 0f;
 			inFixedStep = false;
 			scale = 1f;
-			frames = 0;
 			fixedDeltaTime = 0.02f;
 			maximumDeltaTime = 0.3333333f;
 		}
