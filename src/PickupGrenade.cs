@@ -24,7 +24,7 @@ public class PickupGrenade: PickupItem
 	{
 		// Grenades are only taken while standing on the ground and not already holding one;
 		// otherwise the pickup stays.
-		if(playerMovement.State != PlayerMovement.MovementState.standingOnGround)
+		if(playerMovement.State != PlayerMovement.MovementState.Cover)
 		{
 			return;
 		}

@@ -322,7 +322,7 @@ public class PlayerMovement : MonoBehaviour {
 		
 		// Transient spawns only move the local respawn point and are not written to the persistent
 		// checkpoint.
-		if(spawnParameters.checkpointType != PersistantCheckpoint.CheckpointType.Transient) {
+		if(spawnParameters.checkpointType != Spawn.CheckpointType.Transient) {
 			persistantCheckpoint.SetCheckpointLocation(spawnLocation, spawnParameters.dayNightLightingAnimation);
 			persistantCheckpoint.SetCheckpointType(spawnParameters.checkpointType);
 		}

@@ -11,7 +11,8 @@ public class Spawn : MonoBehaviour
 	{
 		None,
 		DropOff,
-		Instant
+		Instant,
+		Transient
 	}
 
 	[Serializable]
