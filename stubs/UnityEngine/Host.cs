@@ -70,6 +70,7 @@ namespace UnityEngine
 			Screen.width = 1024; Screen.height = 768;
 			Physics.ResetAll();
 			AudioListener.volume = 1f; AudioListener.pause = false;
+			ParticleEmitter.ResetAll();
 		}
 
 		public static void AddResource(string path, Object asset) { resources[path] = asset; }
