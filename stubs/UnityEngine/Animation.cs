@@ -150,7 +150,6 @@ namespace UnityEngine
 			curves.RemoveAll(c => c.path == relativePath && c.type == type && c.property == propertyName);
 			if (curve != null) curves.Add(new Curve { path = relativePath, type = type, property = propertyName, curve = curve });
 		}
-		public void ClearCurves() { curves.Clear(); }
 
 		/// <summary>Writes each curve's value at time into its component member (bools take value > 0.5).</summary>
 		internal void Apply(GameObject root, float time)
@@ -292,7 +291,6 @@ namespace UnityEngine
 		AnimationClip clipValue;
 		WrapMode wrapModeValue;
 		public bool playAutomatically = true;
-		public bool animatePhysics;
 		public Bounds localBounds;
 
 		public AnimationClip clip { get { return clipValue; } set { clipValue = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
@@ -309,7 +307,6 @@ namespace UnityEngine
 			s.clip = clip;
 			s.wrapMode = clip.wrapMode == WrapMode.Default ? wrapModeValue : clip.wrapMode;
 		}
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
 
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
@@ -338,7 +335,6 @@ namespace UnityEngine
 			if (fadeLength <= 0f) { Play(animation, mode); return; }
 			foreach (AnimationState o in states)
 				if (o != s && o.enabled && (mode == PlayMode.StopAll || o.layer == s.layer)) Fade(o, 0f, fadeLength, true);
-			queue.RemoveAll(q => q.Key != s && (mode == PlayMode.StopAll || q.Key.layer == s.layer));
 			if (!s.enabled) { s.enabled = true; s.time = 0f; s.weight = 0f; }
 			Fade(s, 1f, fadeLength, false);
 		}
@@ -396,7 +392,6 @@ namespace UnityEngine
 		{
 			foreach (AnimationState o in states)
 				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.Stop();
-			queue.RemoveAll(q => q.Key != s && (mode == PlayMode.StopAll || q.Key.layer == s.layer));
 		}
 
 		static void Fade(AnimationState s, float target, float length, bool stop)

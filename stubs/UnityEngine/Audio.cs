@@ -30,7 +30,6 @@ namespace UnityEngine
 			if (playing && !paused) time = 0f;
 			playing = true; paused = false;
 		}
-		public void Play(ulong delay) { Play(); }
 		public void Pause() { if (playing) paused = true; }
 		public void Stop() { playing = paused = false; time = 0f; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }

@@ -23,7 +23,6 @@ namespace UnityEngine
 
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float aspect { get { return aspectSet > 0f ? aspectSet : (float)Screen.width / Screen.height; } set { aspectSet = value; } }
-		public void ResetAspect() { aspectSet = -1f; }
 
 		// Half the view's height at distance 1 (perspective) or in world units (orthographic).
 		float HalfHeight { get { return orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
@@ -46,7 +45,6 @@ namespace UnityEngine
 			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 position) { return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		/// <summary>From the near plane, away from the camera (along forward when orthographic).</summary>
