@@ -8,7 +8,7 @@ public static class Program
 		Host.Scenes = new[] { "Splash", "Menu" };
 		Host.SceneLoaded = BuildScene;
 		BuildScene(0);
-		Host.Run(4f);
+		Host.Run(5f);
 		Debug.Log("Loaded scene " + Application.loadedLevel + " (" + Application.loadedLevelName + ")");
 	}
 
