@@ -96,7 +96,10 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c)) found.Add(c);
 			}
-			return found.ToArray();
+			// Like Unity, an array of the asked type, so "as T[]" works.
+			var array = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(array);
+			return array;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
