@@ -5,11 +5,12 @@ using Xunit;
 public class J11_PopupsTests : GameTest
 {
 	Transform node;
+	GameObject root;
 	int disabled;
 
 	void BuildScene()
 	{
-		var root = Inactive("PersistantData", null, "SceneTransferData");
+		root = Inactive("PersistantData", null, "SceneTransferData");
 		root.AddComponent<PersistentShowOncePopupData>();
 		root.active = true;
 		var ui = Inactive("UIManagers", null, "UIManager");
@@ -81,6 +82,16 @@ public class J11_PopupsTests : GameTest
 		Host.Run(1f);
 		Assert.Equal(1, node.childCount);
 		Assert.Equal(disabled, popup.layer);
+
+		// Saved with the level data, it is not shown again after a restart.
+		root.SendMessage("SaveLevelData");
+		string saves = Host.DataPath;
+		Host.Reset();
+		Host.DataPath = saves;
+		BuildScene();
+		Spawner(Popup("PickupHelp")).SendMessage("OnPickedUp");
+		Host.Run(1f);
+		Assert.Equal(0, node.childCount);
 	}
 
 	[Fact]
