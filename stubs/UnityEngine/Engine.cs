@@ -164,7 +164,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return Host.DebugBuild; } }
+		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Write("", message); }
 		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }

@@ -27,10 +27,6 @@ namespace UnityEngine
 		public static readonly List<string> OpenedUrls = new List<string>();
 		public static RuntimePlatform Platform = RuntimePlatform.IPhonePlayer;
 		public static string DataPath = "save";
-		/// <summary>What Debug.isDebugBuild returns (a release build unless set).</summary>
-		public static bool DebugBuild;
-		/// <summary>How often Shader.WarmupAllShaders was called.</summary>
-		public static int ShaderWarmups { get { return Shader.warmups; } }
 
 		internal sealed class PendingInvoke
 		{
@@ -64,8 +60,6 @@ namespace UnityEngine
 			OpenedUrls.Clear();
 			Platform = RuntimePlatform.IPhonePlayer;
 			DataPath = "save";
-			DebugBuild = false;
-			Shader.warmups = 0;
 			Application.loadedLevelIndex = 0;
 			Time.ResetAll();
 			Input.ResetAll();

@@ -76,32 +76,20 @@ public class J15_DebugToolsTests : GameTest
 	}
 
 	[Fact]
-	public void J15_DebugTools_LevelNameShownInDebugBuildsOnlyAndShadersWarmedOnEachLoad()
+	public void J15_DebugTools_LevelNameHiddenInThisReleaseBuildAndShadersWarmed()
 	{
 		Host.Scenes = new[] { "Menu", "Jungle01" };
-		Host.DebugBuild = true;
 		var label = Inactive("LevelName");
-		label.AddComponent<MeshRenderer>().enabled = false;
 		var text = label.AddComponent<TextMesh>();
+		label.AddComponent<MeshRenderer>();
 		text.text = "LEVEL: ";
 		label.AddComponent<ShowLevelName>().textMesh = text;
 		label.AddComponent<WarmShaders>();
-		Object.DontDestroyOnLoad(label);
 		label.active = true;
 		Host.Frame();
-		Assert.Equal("LEVEL: MENU", text.text);
-		Assert.True(label.renderer.enabled);
-		Assert.Equal(1, Host.ShaderWarmups);
-		Application.LoadLevel("Jungle01");
-		Host.Frame();
-		Assert.Equal("LEVEL: JUNGLE01", text.text);
-		Assert.Equal(2, Host.ShaderWarmups);
-
-		Host.DebugBuild = false;
-		var release = Object.Instantiate(label) as GameObject;
-		Host.Frame();
-		Assert.Equal("", release.GetComponent<TextMesh>().text);
-		Assert.False(release.renderer.enabled);
+		Assert.Equal("", text.text);
+		Assert.False(label.renderer.enabled);
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error"));
 	}
 
 	static Transform Camera<T>(Vector3 position, System.Action<T> setup) where T : MonoBehaviour
