@@ -90,4 +90,31 @@ public class J19_HeroGrenadeTests : GameTest
 		Assert.Equal(3f, inRange.HealthPoints);
 		Assert.Equal(5f, hidden.HealthPoints);
 	}
+
+	[Fact]
+	public void J19_Rockets_BallisticGunRocketExplodesOnContact()
+	{
+		var launcher = HeroScene.Gun("Launcher");
+		launcher.projectileType = PlayerGun.ProjectileType.Ballistic;
+		launcher.projectile = HeroScene.Prefab("Rocket");
+		launcher.projectile.AddComponent<Rigidbody>().useGravity = false;
+		launcher.projectile.AddComponent<SphereCollider>().radius = 0.1f;
+		var rocket = launcher.projectile.AddComponent<Rocket>();
+		rocket.speed = 20f;
+		rocket.explosionEffect = ExplosionPrefab();
+		// The project's collision matrix: the launch layer passes through the hero and the ground.
+		int launch = LayerMask.NameToLayer("RocketLaunch");
+		Physics.IgnoreLayerCollision(launch, LayerMask.NameToLayer("Player"));
+		Physics.IgnoreLayerCollision(launch, 0);
+		rocket.rocketLaunchLayer = 1 << launch;
+		rocket.rocketFullCollisionLayer = LayerMask.GetMask("Rocket");
+		rocket.CrazynessAmplitudeX = rocket.CrazynessAmplitudeY = 0f;
+		var hero = HeroScene.Build(new Vector3(0f, 1.1f, 0f), launcher);
+		var enemy = HeroScene.Enemy(new Vector3(10f, 1f, 0f));
+		Host.Frame();
+		Tap(enemy.transform.position);
+		Assert.Equal(5f, enemy.HealthPoints);
+		Host.Run(0.6f);
+		Assert.Equal(3f, enemy.HealthPoints);
+	}
 }
