@@ -37,6 +37,7 @@ public class J20_HeroDeathTests : GameTest
 			controller.startingHelmet = HeroScene.Prefab("Helmet");
 			controller.startingKevlar = HeroScene.Prefab("Kevlar").AddComponent<PlayerKevlar>();
 			controller.defaultKevlar = HeroScene.Prefab("Shirt").AddComponent<PlayerKevlar>();
+			hero.transform.FindChildRecursive("Kevlar").renderer.sharedMaterial = new Material((Shader)null);
 		}
 		hero.active = true;
 	}
