@@ -215,7 +215,7 @@ public static class HeroScene
 		var armour = hero.AddComponent<PlayerArmourController>();
 		armour.kevlarMeshNodeName = "Kevlar";
 		armour.helmetAttachNodeName = "Head";
-		hero.AddComponent<PlayerRollLanding>().rollImpactForceThreshold = 3f;
+		hero.AddComponent<PlayerRollLanding>().rollImpactForceThreshold = 7f;
 		hero.AddComponent<PlayerDeath>();
 		hero.AddComponent<Shootable>();
 
