@@ -94,4 +94,53 @@ public class J16_MovementTests : GameTest
 		Host.Run(0.6f);
 		Assert.True(hero.GetComponent<PlayerShooting>().enabled);
 	}
+
+	// Runs the hero off the end of a ledge at x 3, waits, then taps with two fingers: true if it jumped.
+	static bool JumpsAfterLeavingLedge(float wait)
+	{
+		HeroScene.World();
+		HeroScene.Ground(new Vector3(-47f, -0.5f, 0f), new Vector3(100f, 1f, 10f));
+		var hero = HeroScene.Hero(new Vector3(0f, 1.05f, 0f));
+		hero.active = true;
+		while (hero.transform.position.x < 3.5f) Host.Frame();
+		Host.Run(wait);
+		TwoFingerTap();
+		Host.Run(0.05f);
+		return hero.rigidbody.velocity.y > 0f;
+	}
+
+	[Fact]
+	public void J16_JumpGrace_OnlyWithinATenthOfASecondOfLeavingTheGround()
+	{
+		Assert.True(JumpsAfterLeavingLedge(0f));
+		Host.Reset();
+		Assert.False(JumpsAfterLeavingLedge(0.15f));
+	}
+
+	[Fact]
+	public void J16_Zones_SpeedModifierSlowsAndClimbTriggerLiftsTheHeroOntoItsAttachPoint()
+	{
+		var hero = HeroScene.Build(new Vector3(0f, 1.05f, 0f));
+		var slow = Trigger("Mud", new Vector3(3f, 1f, 0f), new Vector3(1f, 4f, 4f)).AddComponent<SpeedModifier>();
+		slow.speedModifier = 0.5f;
+		slow.gameObject.active = true;
+		var climb = Trigger("Ledge", new Vector3(6f, 1f, 0f), new Vector3(1f, 4f, 4f)).AddComponent<ClimbTrigger>();
+		climb.attachPoint = HeroScene.Make("Top", climb.transform).transform;
+		climb.attachPoint.position = new Vector3(7f, 4f, 0f);
+		HeroScene.Ground(new Vector3(19f, 2.5f, 0f), new Vector3(25f, 1f, 10f));
+		climb.gameObject.SetActiveRecursively(true);
+
+		while (hero.transform.position.x < 3f) Host.Frame();
+		Host.Run(0.1f);
+		Assert.Equal(0.5f * hero.GetComponent<PlayerMovement>().speedCurve.Evaluate(Time.time), hero.rigidbody.velocity.x, 2);
+
+		while (hero.GetComponent<PlayerMovement>().enabled) Host.Frame();
+		Assert.False(hero.GetComponent<PlayerShooting>().enabled);
+		Assert.Equal(PlayerAnimation.PlayerAnimationType.Climb, hero.GetComponent<PlayerAnimation>().CurrentAnimation);
+		Host.Run(1f);
+		Assert.True(hero.GetComponent<PlayerMovement>().enabled);
+		Assert.InRange(hero.transform.position.y, 3.9f, 4.2f);
+		Host.Run(1f);
+		Assert.True(hero.transform.position.x > 8f);
+	}
 }
