@@ -283,7 +283,7 @@ public class PlayerGun : MonoBehaviour
         // clip becomes 30 and the reserve 30.
         if (reserveAmmoLeft.Count > 0)
         {
-            int ammo = Mathf.Min(roundsPerClip, clipAmmoLeft.Count + reserveAmmoLeft.Count);
+            int ammo = clipAmmoLeft.Count + Mathf.Min(roundsPerClip - clipAmmoLeft.Count, reserveAmmoLeft.Count);
             int usedAmmo = ammo - clipAmmoLeft.Count;
             clipAmmoLeft.Count = ammo;
             reserveAmmoLeft.Count -= usedAmmo;

@@ -38,7 +38,7 @@ public static class HeroScene
 		var slide = go.AddComponent<SlideOnOff>();
 		slide.slideOn = Clip(go.name + "On", 0.25f);
 		slide.slideOff = Clip(go.name + "Off", 0.25f);
-		Anim(go, slide.slideOn, slide.slideOff);
+		Anim(go, slide.slideOn, slide.slideOff).playAutomatically = false;
 		return slide;
 	}
 
