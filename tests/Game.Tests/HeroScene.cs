@@ -38,7 +38,7 @@ public static class HeroScene
 		var slide = go.AddComponent<SlideOnOff>();
 		slide.slideOn = Clip(go.name + "On", 0.25f);
 		slide.slideOff = Clip(go.name + "Off", 0.25f);
-		Anim(go, slide.slideOn, slide.slideOff);
+		Anim(go, slide.slideOn, slide.slideOff).playAutomatically = false;
 		return slide;
 	}
 
@@ -215,7 +215,7 @@ public static class HeroScene
 		var armour = hero.AddComponent<PlayerArmourController>();
 		armour.kevlarMeshNodeName = "Kevlar";
 		armour.helmetAttachNodeName = "Head";
-		hero.AddComponent<PlayerRollLanding>().rollImpactForceThreshold = 3f;
+		hero.AddComponent<PlayerRollLanding>().rollImpactForceThreshold = 7f;
 		hero.AddComponent<PlayerDeath>();
 		hero.AddComponent<Shootable>();
 
