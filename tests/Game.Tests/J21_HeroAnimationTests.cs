@@ -54,32 +54,32 @@ public class J21_HeroAnimationTests : GameTest
 	}
 
 	[Fact]
-	public void J21_PlayerAnimation_JumpClipReturnsToIdleAndTheBlockingRollPausesTheGun()
+	public void J21_PlayerAnimation_BlockingRollPausesTheGunAndJumpReturnsToIdle()
 	{
 		Build(new Vector3(0f, 1.1f, 0f));
-		// The camera frames the stretch the hero runs, jumps and rolls along.
+		hero.transform.position = new Vector3(0f, 5f, 0f);
+		// The camera frames the stretch the hero drops, rolls, runs and jumps along.
 		HeroScene.Camera.transform.position = new Vector3(8f, 1f, -15f);
 		var animation = hero.GetComponent<PlayerAnimation>();
 		var enemy = HeroScene.Enemy(new Vector3(16f, 1f, 0f));
-		Host.Run(0.5f);
-		Assert.True(model.IsPlaying("RunIdle"));
-		Touches(100f, 900f);
-		Host.Run(0.3f);
-		Assert.True(model.IsPlaying("RunJump"));
-		Host.Run(0.7f);
-		Assert.Equal(PlayerAnimation.PlayerAnimationType.Idle, animation.CurrentAnimation);
 		// The hard landing rolls: a blocking clip, and the gun does not fire under it.
-		Host.Run(0.3f);
+		Host.Run(1f);
 		Assert.True(model.IsPlaying("RunRoll"));
 		Assert.True(animation.Blocking);
 		int rounds = HeroScene.ClipAmmo.Count;
 		Tap(enemy.transform.position);
 		Assert.Equal(rounds, HeroScene.ClipAmmo.Count);
 		Host.Run(0.6f);
-		Assert.Equal(PlayerAnimation.PlayerAnimationType.Idle, animation.CurrentAnimation);
+		Assert.True(model.IsPlaying("RunIdle"));
 		Assert.False(animation.Blocking);
 		Tap(enemy.transform.position);
 		Assert.Equal(rounds - 1, HeroScene.ClipAmmo.Count);
+		Touches(100f, 900f);
+		Host.Run(0.3f);
+		Assert.True(model.IsPlaying("RunJump"));
+		Host.Run(0.7f);
+		Assert.Equal(PlayerAnimation.PlayerAnimationType.Idle, animation.CurrentAnimation);
+		Assert.True(model.IsPlaying("RunIdle"));
 	}
 
 	[Fact]
