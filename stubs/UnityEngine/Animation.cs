@@ -412,6 +412,9 @@ namespace UnityEngine
 			if (playAutomatically && enabledFlag && clipValue != null) Play();
 		}
 
+		// A deactivated object's animation stops, so a pooled instance plays its clip from the start again.
+		internal override void HierarchyDeactivated() { Stop(); }
+
 		internal override void CopyFrom(Component src, Dictionary<Object, Object> map)
 		{
 			base.CopyFrom(src, map);
