@@ -42,13 +42,17 @@ public class J33_SoundsTests : GameTest
 		hero.tag = "Player";
 		var body = hero.AddComponent<Rigidbody>();
 		body.useGravity = false;
-		var heroAudio = Speaker(hero);
 		hero.active = true;
+		var radio = Inactive("Radio", null, "Radio");
+		var radioAudio = Speaker(radio);
+		radio.active = true;
 
 		var rustle = new AudioClip("Rustle", 1f);
 		var thud = new AudioClip("Thud", 0.5f);
 		var zone = Box("Bushes", new Vector3(3f, 0f, 0f), new Vector3(1f, 2f, 2f), true);
-		zone.AddComponent<PlaySoundOnEnter>().sound = rustle;
+		var enter = zone.AddComponent<PlaySoundOnEnter>();
+		enter.sound = rustle;
+		enter.audioTag = "Radio";
 		var zoneAudio = Speaker(zone);
 		zone.AddComponent<ImpactSound>().impactSound = thud;
 		zone.active = true;
@@ -64,15 +68,15 @@ public class J33_SoundsTests : GameTest
 
 		hero.AddComponent<Runner>().speed = new Vector3(5f, 0f, 0f);
 		Host.Run(0.3f);
-		Assert.Empty(heroAudio.oneShots);
+		Assert.Empty(radioAudio.oneShots);
 		Host.Run(0.3f);
-		Assert.Equal(new[] { rustle }, heroAudio.oneShots);
+		Assert.Equal(new[] { rustle }, radioAudio.oneShots);
 		Assert.Equal(new[] { thud }, zoneAudio.oneShots);
 		Assert.False(flex.animationNode.isPlaying);
 
 		Host.Run(0.9f);
 		Assert.True(flex.animationNode.IsPlaying("Bend"));
-		Assert.Equal(new[] { rustle }, heroAudio.oneShots);
+		Assert.Equal(new[] { rustle }, radioAudio.oneShots);
 		// Stopped against the stem, the hero lets it go once the bend has played.
 		Host.Run(0.7f);
 		Assert.True(flex.animationNode.IsPlaying("Release"));
