@@ -1,4 +1,4 @@
-// Engine stand-in: Renderer, MeshRenderer, SkinnedMeshRenderer, Mesh, Material, Texture, Texture2D, TextMesh, GUITexture and ParticleEmitter (headless replacements for Unity's: nothing is drawn, the data is kept).
+// Engine stand-in: Renderer, MeshRenderer, SkinnedMeshRenderer, Mesh, Material, Texture, Texture2D, TextMesh, GUITexture ParticleEmitter and Particle (headless replacements for Unity's: nothing is drawn, the data is kept).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -138,6 +138,13 @@ namespace UnityEngine
 		public Texture texture;
 	}
 
+	public struct Particle
+	{
+		public Vector3 position, velocity;
+		public float energy;
+		internal float death;
+	}
+
 	/// <summary>Legacy particles: each particle lives for its energy in scaled time; emit on emits continuously.</summary>
 	public class ParticleEmitter : Component
 	{
@@ -146,24 +153,25 @@ namespace UnityEngine
 		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f, minSize = 0.1f, maxSize = 0.1f;
 		public Vector3 localVelocity, rndVelocity, worldVelocity;
 		bool emitting = true;
-		[NonSerialized] readonly List<float> deaths = new List<float>();
+		[NonSerialized] readonly List<Particle> deaths = new List<Particle>();
 		[NonSerialized] float lastTime = Time.time, owed;
 
 		internal static void ResetAll() { rng = new System.Random(1); }
 
 		public bool emit { get { return emitting; } set { CatchUp(); emitting = value; } }
 		public int particleCount { get { CatchUp(); return deaths.Count; } }
+		public Particle[] particles { get { CatchUp(); return deaths.Select(p => { p.energy = p.death - Time.time; return p; }).ToArray(); } }
 
 		public void Emit() { Emit(Mathf.RoundToInt(Range(minEmission, maxEmission))); }
 		public void Emit(int count)
 		{
 			CatchUp();
-			for (int i = 0; i < count; i++) deaths.Add(Time.time + Range(minEnergy, maxEnergy));
+			for (int i = 0; i < count; i++) deaths.Add(new Particle { position = transform.position, death = Time.time + Range(minEnergy, maxEnergy) });
 		}
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
 		{
 			CatchUp();
-			deaths.Add(Time.time + energy);
+			deaths.Add(new Particle { position = pos, velocity = velocity, death = Time.time + energy });
 		}
 		public void ClearParticles() { CatchUp(); deaths.Clear(); }
 
@@ -179,10 +187,10 @@ namespace UnityEngine
 				owed += Range(minEmission, maxEmission) * span;
 				int n = (int)owed;
 				owed -= n;
-				for (int i = 1; i <= n; i++) deaths.Add(lastTime + span * i / n + Range(minEnergy, maxEnergy));
+				for (int i = 1; i <= n; i++) deaths.Add(new Particle { position = transform.position, death = lastTime + span * i / n + Range(minEnergy, maxEnergy) });
 			}
 			lastTime = now;
-			deaths.RemoveAll(d => d <= now);
+			deaths.RemoveAll(d => d.death <= now);
 		}
 	}
 }

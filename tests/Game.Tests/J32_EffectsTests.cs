@@ -155,4 +155,34 @@ public class J32_EffectsTests : GameTest
 		Assert.Equal(3100, queued.renderQueue);
 		Assert.Null(sorter.GetComponent<RenderQueueSorter>());
 	}
+
+	// A burst sized for the screen: speeds held within the limits (as lengths), then scaled by camera distance.
+	[Fact]
+	public void J32_Effects_ScreenSizedBurstKeepsSpeedsWithinLimits()
+	{
+		var cam = Inactive("Camera", null, "MainCamera");
+		cam.AddComponent<Camera>();
+		cam.transform.position = new Vector3(0f, 0f, -2f);
+		cam.active = true;
+		foreach (float speed in new[] { 1.5f, 2.5f, 4f })
+		{
+			var fx = Inactive("Dust");
+			var emitter = fx.AddComponent<ParticleEmitter>();
+			emitter.minEmission = 5f;
+			emitter.maxEmission = 6f;
+			emitter.localVelocity = new Vector3(0f, speed, 0f);
+			var once = fx.AddComponent<EmitOnce>();
+			once.emitOnEnable = false;
+			once.worldSpaceSize = false;
+			once.overrideEmitterVelocity = true;
+			once.minSpawnVelocity = 2f;
+			once.maxSpawnVelocity = 3f;
+			fx.active = true;
+			Host.Frame();
+			Assert.Equal(5, emitter.particleCount);
+			foreach (Particle p in emitter.particles)
+				Assert.Equal(2f * Mathf.Clamp(speed, 2f, 3f), p.velocity.magnitude, 4);
+			Assert.Equal(0.1f, emitter.minSize);
+		}
+	}
 }
