@@ -10,7 +10,7 @@ public class J29_CameraTests : GameTest
 		go.transform.position = at;
 		go.AddComponent<BoxCollider>();
 		go.AddComponent<Rigidbody>().useGravity = false;
-		go.AddComponent<Runner>().speed = speed;
+		go.AddComponent<HeroRunner>().speed = speed;
 		go.active = true;
 		return go;
 	}

@@ -40,7 +40,7 @@ public class J30_SlowMotionTests : GameTest
 		var hero = Inactive("Hero", null, "Player");
 		hero.AddComponent<BoxCollider>();
 		hero.AddComponent<Rigidbody>().useGravity = false;
-		var run = hero.AddComponent<Runner>();
+		var run = hero.AddComponent<HeroRunner>();
 		run.speed = new Vector3(5f, 0f, 0f);
 		hero.active = true;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>A light hero: runs at its speed each physics step, as the hero's movement does.</summary>
-public class Runner : MonoBehaviour
+public class HeroRunner : MonoBehaviour
 {
 	public Vector3 speed;
 	void FixedUpdate() { rigidbody.velocity = speed; }
@@ -66,7 +66,7 @@ public class J33_SoundsTests : GameTest
 		flex.CollisionExitAnimation = release;
 		bamboo.active = true;
 
-		hero.AddComponent<Runner>().speed = new Vector3(5f, 0f, 0f);
+		hero.AddComponent<HeroRunner>().speed = new Vector3(5f, 0f, 0f);
 		Host.Run(0.3f);
 		Assert.Empty(radioAudio.oneShots);
 		Host.Run(0.3f);
