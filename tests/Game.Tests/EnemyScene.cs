@@ -51,7 +51,9 @@ public abstract class EnemyScene : GameTest
 		var zone = Inactive("CharlieZone");
 		var trigger = Inactive("Trigger", zone.transform);
 		trigger.layer = LayerMask.NameToLayer("CharlieTrigger");
-		Physics.IgnoreLayerCollision(trigger.layer, LayerMask.NameToLayer("CharlieBullet"));
+		int bullets = LayerMask.NameToLayer("CharlieBullet");
+		Physics.IgnoreLayerCollision(trigger.layer, bullets);
+		Physics.IgnoreLayerCollision(bullets, bullets);
 		var box = trigger.AddComponent<BoxCollider>();
 		box.isTrigger = true;
 		box.size = new Vector3(2, 2, 2);
@@ -75,14 +77,14 @@ public abstract class EnemyScene : GameTest
 	}
 
 	/// <summary>The hero: a Player-tagged shootable body and the node enemies aim at.</summary>
-	protected void Hero()
+	protected void Hero(int health = 5)
 	{
 		hero = Inactive("Hero", null, "Player");
 		hero.AddComponent<Rigidbody>().isKinematic = true;
 		hero.AddComponent<BoxCollider>();
 		hero.AddComponent<Shootable>();
 		heroHealth = hero.AddComponent<Health>();
-		heroHealth.startingHealth = heroHealth.maxHealth = 5;
+		heroHealth.startingHealth = heroHealth.maxHealth = health;
 		heroHealth.deathOption = Health.DeathOptions.Nothing;
 		hero.transform.position = new Vector3(-5, 0, 0);
 		Inactive("AimNode", hero.transform, "CharlieAimNode");
