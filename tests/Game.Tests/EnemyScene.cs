@@ -18,6 +18,7 @@ public abstract class EnemyScene : GameTest
 		var ui = Inactive("UIManagers", null, "UIManager");
 		ui.AddComponent<PauseGameControl>();
 		ui.AddComponent<SlowTimeController>();
+		ui.AddComponent<DeltaRealtimeUpdater>();
 		bodies = Inactive("Bodies", ui.transform, "BodyCounter").AddComponent<StatCounter>();
 		hats = Inactive("Hats", ui.transform, "HatCounter").AddComponent<StatCounter>();
 		var info = Inactive("InfoMessage", ui.transform);
