@@ -7,20 +7,24 @@ public abstract class EnemyScene : GameTest
 	protected StatCounter bodies, hats;
 	protected Health heroHealth;
 
-	protected EnemyScene()
+	/// <summary>The light world; or, withHero, the hero scene (hero running from the origin) and what enemies add to it.</summary>
+	protected EnemyScene(bool withHero = false)
 	{
+		prefabs = Inactive("Prefabs");
+		if (withHero)
+		{
+			hero = HeroScene.Build(new Vector3(0, 1.05f, 0));
+			heroHealth = hero.GetComponent<Health>();
+			bin = HeroScene.Bin;
+			Extras(HeroScene.Camera.gameObject, HeroScene.Ui);
+			return;
+		}
 		bin = Inactive("DynamicBin", null, "DynamicBin");
 		var cam = Inactive("Camera", null, "MainCamera");
 		cam.transform.position = new Vector3(0, 0, -20);
 		cam.AddComponent<Camera>();
 		Inactive("CameraMovement", cam.transform, "CameraMovement").AddComponent<Animation>();
-		Inactive("TempFocus", cam.transform, "TempFocus").AddComponent<TempFocus>();
 		var ui = Inactive("UIManagers", null, "UIManager");
-		ui.AddComponent<PauseGameControl>();
-		ui.AddComponent<SlowTimeController>();
-		ui.AddComponent<DeltaRealtimeUpdater>();
-		bodies = Inactive("Bodies", ui.transform, "BodyCounter").AddComponent<StatCounter>();
-		hats = Inactive("Hats", ui.transform, "HatCounter").AddComponent<StatCounter>();
 		var info = Inactive("InfoMessage", ui.transform);
 		info.AddComponent<Animation>();
 		var slide = info.AddComponent<SlideOnOff>();
@@ -33,8 +37,21 @@ public abstract class EnemyScene : GameTest
 		message.backgroundRenderer = info.AddComponent<MeshRenderer>();
 		message.textObject = Text("Text", info.transform, "");
 		message.cachedMessages = new[] { Text("Action", info.transform, "ACTION") };
-		prefabs = Inactive("Prefabs");
 		foreach (var go in new[] { bin, cam, ui }) go.SetActiveRecursively(true);
+		Extras(cam, ui);
+	}
+
+	/// <summary>The camera's focus node, slow time on the UI manager, the body and hat counters.</summary>
+	void Extras(GameObject cam, GameObject ui)
+	{
+		var focus = Inactive("TempFocus", cam.transform, "TempFocus");
+		focus.AddComponent<TempFocus>();
+		if (ui.GetComponent<PauseGameControl>() == null) ui.AddComponent<PauseGameControl>();
+		ui.AddComponent<SlowTimeController>();
+		ui.AddComponent<DeltaRealtimeUpdater>();
+		bodies = Inactive("Bodies", ui.transform, "BodyCounter").AddComponent<StatCounter>();
+		hats = Inactive("Hats", ui.transform, "HatCounter").AddComponent<StatCounter>();
+		bodies.gameObject.active = hats.gameObject.active = focus.active = true;
 	}
 
 	static TextMesh Text(string name, Transform parent, string text)
