@@ -63,11 +63,12 @@ public abstract class EnemyScene : GameTest
 		return mesh;
 	}
 
-	/// <summary>A zone whose trigger (on a layer bullets pass through) sits at the origin.</summary>
-	protected GameObject Zone()
+	/// <summary>A zone whose trigger (on a layer bullets pass through) sits at x.</summary>
+	protected GameObject Zone(float x = 0)
 	{
 		var zone = Inactive("CharlieZone");
 		var trigger = Inactive("Trigger", zone.transform);
+		trigger.transform.position = new Vector3(x, 0, 0);
 		trigger.layer = LayerMask.NameToLayer("CharlieTrigger");
 		int bullets = LayerMask.NameToLayer("CharlieBullet");
 		Physics.IgnoreLayerCollision(trigger.layer, bullets);
