@@ -16,6 +16,7 @@ public abstract class EnemyScene : GameTest
 			hero = HeroScene.Build(new Vector3(0, 1.05f, 0));
 			heroHealth = hero.GetComponent<Health>();
 			bin = HeroScene.Bin;
+			hero.transform.FindChildRecursive("AimNode").tag = "CharlieAimNode";
 			Extras(HeroScene.Camera.gameObject, HeroScene.Ui);
 			return;
 		}
@@ -63,8 +64,8 @@ public abstract class EnemyScene : GameTest
 		return mesh;
 	}
 
-	/// <summary>A zone whose trigger (on a layer bullets pass through) sits at x.</summary>
-	protected GameObject Zone(float x = 0)
+	/// <summary>A zone whose trigger (on a layer bullets pass through) spans width around x.</summary>
+	protected GameObject Zone(float x = 0, float width = 2)
 	{
 		var zone = Inactive("CharlieZone");
 		var trigger = Inactive("Trigger", zone.transform);
@@ -75,7 +76,7 @@ public abstract class EnemyScene : GameTest
 		Physics.IgnoreLayerCollision(bullets, bullets);
 		var box = trigger.AddComponent<BoxCollider>();
 		box.isTrigger = true;
-		box.size = new Vector3(2, 2, 2);
+		box.size = new Vector3(width, 2, 2);
 		trigger.AddComponent<CharlieTrigger>();
 		zone.AddComponent<CharlieZone>();
 		return zone;

@@ -8,10 +8,9 @@ public class J22_EnemyZonesTests : EnemyScene
 	Cover cover;
 	CharlieZone zone;
 
-	/// <summary>A zone entered at x 3 whose sets (one Charlie each) hold the cover at x 6.</summary>
-	GameObject[] Scene(params string[] sets)
+	/// <summary>Zones over x 2 to 8 whose sets (one Charlie each) hold the cover at x 6.</summary>
+	GameObject[] Scene(params string[][] zones)
 	{
-		var zoneObject = Zone(3f);
 		var coverObject = Inactive("Cover");
 		coverObject.transform.position = new Vector3(6, 1, 0);
 		var box = coverObject.AddComponent<BoxCollider>();
@@ -19,20 +18,24 @@ public class J22_EnemyZonesTests : EnemyScene
 		box.isTrigger = true;
 		cover = coverObject.AddComponent<Cover>();
 		cover.coverAnimations = HeroScene.Set(coverObject, HeroScene.Model, "Cover");
-		zone = zoneObject.GetComponent<CharlieZone>();
-		zone.relateCoverObjects = new[] { cover };
-		var charlies = new GameObject[sets.Length];
-		for (int i = 0; i < sets.Length; i++)
-			charlies[i] = Charlie("Charlie" + sets[i], Set(zoneObject, sets[i]), new Vector3(10 + i, 1, 5), new float[0]);
 		coverObject.active = true;
-		zoneObject.SetActiveRecursively(true);
-		return charlies;
+		var charlies = new System.Collections.Generic.List<GameObject>();
+		foreach (string[] sets in zones)
+		{
+			var zoneObject = Zone(5f, 6f);
+			zone = zoneObject.GetComponent<CharlieZone>();
+			zone.relateCoverObjects = new[] { cover };
+			foreach (string set in sets)
+				charlies.Add(Charlie("Charlie" + set, Set(zoneObject, set), new Vector3(10 + charlies.Count, 1, 5), new float[0]));
+			zoneObject.SetActiveRecursively(true);
+		}
+		return charlies.ToArray();
 	}
 
 	[Fact]
 	public void J22_EnemyZones_EnteringSpawnsTheSetsInTurnAndTheLastReleasesTheCover()
 	{
-		var charlies = Scene("Set1", "Set2");
+		var charlies = Scene(new[] { "Set1", "Set2" });
 		var movement = hero.GetComponent<PlayerMovement>();
 		Assert.False(charlies[0].activeSelf);
 		Host.Run(2.5f);
@@ -81,5 +84,27 @@ public class J22_EnemyZonesTests : EnemyScene
 		Assert.Equal(0.7f, clone.GetComponent<CharlieShooting>().dangerShotPercentage, 3);
 		Assert.Equal(0.3f, clone.GetComponent<CharlieAnimation>().spawnDelay);
 		Assert.NotNull(clone.Find("Hat"));
+	}
+
+	[Fact]
+	public void SetProgression_SetsRunInNameOrderAndACoverHeldByTwoZonesWaitsForBoth()
+	{
+		var charlies = Scene(new[] { "SetB", "SetA" }, new[] { "Set1" });
+		var movement = hero.GetComponent<PlayerMovement>();
+		var zone1 = charlies[0].transform.parent.parent.GetComponent<CharlieZone>();
+		Host.Run(2.5f);
+		Assert.Equal(new[] { false, true, true }, System.Array.ConvertAll(charlies, c => c.activeSelf));
+
+		Shoot(charlies[1]);
+		Host.Run(0.1f);
+		Assert.True(charlies[0].activeSelf);
+		Shoot(charlies[0]);
+		Host.Run(0.5f);
+		Assert.False(zone1.enabled);
+		Assert.Equal(PlayerMovement.MovementState.Cover, movement.State);
+
+		Shoot(charlies[2]);
+		Host.Run(0.1f);
+		Assert.Equal(PlayerMovement.MovementState.Run, movement.State);
 	}
 }
