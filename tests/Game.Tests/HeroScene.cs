@@ -173,14 +173,15 @@ public static class HeroScene
 		Model = Anim(model);
 		foreach (var node in new[] { "Hip", "Wrist_Right", "Wrist_Left", "Kevlar", "Head", "AimNode" })
 			new GameObject(node).transform.parent = model.transform;
-		hero.transform.FindChildRecursive("Hip").gameObject.AddComponent<MeshRenderer>();
-		hero.transform.FindChildRecursive("Kevlar").gameObject.AddComponent<SkinnedMeshRenderer>();
+		hero.transform.FindChildRecursive("Hip").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material("");
+		hero.transform.FindChildRecursive("Kevlar").gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material("");
 		var recoil = new GameObject("Recoil");
 		recoil.transform.parent = hero.transform;
 
 		var runSet = Set(hero, Model, "Run");
 		var health = hero.AddComponent<Health>();
-		health.startingHealth = health.maxHealth = 3;
+		health.startingHealth = 1;
+		health.maxHealth = 3;
 		var animation = hero.AddComponent<PlayerAnimation>();
 		animation.animationNode = Model;
 		animation.defaultAnimations = runSet;
@@ -207,6 +208,8 @@ public static class HeroScene
 
 		var grenade = hero.AddComponent<PlayersGrenade>();
 		grenade.grenade = new BallisticShellParameters();
+		grenade.grenade.shell = Prefab("Grenade");
+		grenade.grenade.shell.AddComponent<Rigidbody>();
 		grenade.enabled = false;
 		var cover = hero.AddComponent<PlayerCoverController>();
 		cover.heroLayers = LayerMask.GetMask("Player");
