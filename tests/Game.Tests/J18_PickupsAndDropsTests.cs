@@ -71,4 +71,66 @@ public class J18_PickupsAndDropsTests : GameTest
 		Assert.Equal(3f, health.HealthPoints);
 		Assert.Equal("HELMET", HeroScene.Info.textObject.text);
 	}
+
+	static PickupGun GunPickup(string name, int unlockScene, PlayerGun gun = null)
+	{
+		var pickup = Pickup<PickupGun>(HeroScene.Prefab(name + "Pickup"), name);
+		pickup.unlockScene = unlockScene;
+		pickup.weapon = (gun ?? HeroScene.Gun(name)).gameObject;
+		return pickup;
+	}
+
+	// Level progress with levels 0-19, none unlocked past the first.
+	static void LevelProgress()
+	{
+		var data = GameObject.FindWithTag("SceneTransferData");
+		for (int i = 0; i < 20; i++) new GameObject("Level" + i.ToString("D2")).AddComponent<LevelData>().transform.parent = data.transform;
+		data.AddComponent<PersistantLevelDataManager>();
+	}
+
+	// A one-hit carrier that drops a gun and armour on death; full is the drop once armour is full.
+	static Health Carrier(GameObject notFull, GameObject full, params GameObject[][] guns)
+	{
+		var carrier = HeroScene.Enemy(new Vector3(4f, 1f, 0f), 1);
+		carrier.gameObject.active = false;
+		var dropGun = carrier.gameObject.AddComponent<DropGun>();
+		dropGun.dropOnDeath = true;
+		dropGun.dropShotguns = guns[0];
+		dropGun.dropMachineGuns = guns[1];
+		dropGun.dropBazookas = new GameObject[0];
+		var dropArmour = carrier.gameObject.AddComponent<DropArmour>();
+		dropArmour.dropOnDeath = true;
+		dropArmour.dropObjects = new[] { notFull, full };
+		carrier.gameObject.active = true;
+		return carrier;
+	}
+
+	[Fact]
+	public void J18_Drops_KilledCarrierDropsAnUnlockedGunNotTheTopOneHeldAndArmour()
+	{
+		var shotgun = GunPickup("Shotgun", 0);
+		shotgun.weapon.GetComponent<PlayerGun>().pickUp = shotgun.gameObject;
+		var hero = HeroScene.Build(new Vector3(-4f, 1.05f, 0f), shotgun.weapon.GetComponent<PlayerGun>());
+		LevelProgress();
+		var machineGun = GunPickup("MachineGun", 0);
+		var armour = Armour(Pickup<PickupArmour>(HeroScene.Prefab("ArmourPickup"), ""));
+		var carrier = Carrier(armour.gameObject, HeroScene.Prefab("Score"),
+			new[] { shotgun.gameObject }, new[] { machineGun.gameObject, GunPickup("Minigun", 15).gameObject });
+		Host.Frame();
+
+		Tap(carrier.transform.position);
+		Assert.False(carrier.Alive());
+		Host.Frame();
+		// DropGun and DropArmour have an Awake of their own, so DropItem's never finds the bin: the loot stays at the root.
+		var dropped = Object.FindObjectsOfType<PickupItem>();
+		Assert.Equal(2, dropped.Length);
+		Assert.Equal(machineGun.weapon, ((PickupGun)dropped[0]).weapon);
+		Assert.IsType<PickupArmour>(dropped[1]);
+		Assert.Equal(carrier.transform.position, dropped[1].transform.position);
+
+		// The dropped armour is taken by a tap.
+		dropped[1].transform.position = new Vector3(0f, 3.5f, 0f);
+		Tap(dropped[1].transform.position);
+		Assert.True(hero.GetComponent<PlayerArmourController>().HasKevlar());
+	}
 }
