@@ -15,6 +15,7 @@ public class J20_HeroDeathTests : GameTest
 		hero = HeroScene.Hero(new Vector3(0f, 1.1f, 0f));
 		health = hero.GetComponent<Health>();
 		health.deathOption = Health.DeathOptions.Nothing;
+		health.startingHealth = 3;
 		var death = hero.GetComponent<PlayerDeath>();
 		death.poolOfBlood = HeroScene.Prefab("Blood");
 		death.bloodPoolSpawn = hero.transform;
