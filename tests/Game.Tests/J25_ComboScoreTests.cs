@@ -171,4 +171,26 @@ public class J25_ComboScoreTests : GameTest
 		Assert.Equal(3, score.scoreCounter.Count);
 		Assert.False(combo.ComboGoing);
 	}
+
+	[Fact]
+	public void CalloutPlacement_AnAwardSitsOnTheLineFromTheCameraAtADistanceSetByItsDepth()
+	{
+		var cam = Inactive("Camera", null, "MainCamera");
+		cam.transform.position = new Vector3(0, 0, -10);
+		cam.AddComponent<Camera>();
+		cam.active = true;
+		var award = Award("Callout", 1, 1);
+		award.AddComponent<CalloutPlacement>();
+		var look = new GameObject("Look");
+		look.transform.parent = award.transform;
+		look.AddComponent<LookAtXYZ>().followObjectTag = "MainCamera";
+		var enemy = Enemy(9, award);
+		enemy.transform.position = new Vector3(0, 0, 35);
+		Shoot(enemy, 1);
+		Host.Frame();
+		Host.Frame();
+		Vector3 placed = bin.transform.GetChild(0).position - cam.transform.position;
+		Assert.Equal(50f, placed.magnitude, 3);
+		Assert.Equal(0.2f, placed.x / placed.z, 3);
+	}
 }

@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+public class J25_AwardSourcesTests : GameTest
+{
+	GameObject bin;
+
+	public J25_AwardSourcesTests()
+	{
+		bin = Inactive("Bin", null, "DynamicBin");
+		bin.active = true;
+	}
+
+	static GameObject Prefab(string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = Inactive("Prefabs").transform;
+		return go;
+	}
+
+	static int Count(string name)
+	{
+		int n = 0;
+		foreach (var t in Object.FindObjectsOfType<Transform>()) if (t.name == name + "(Clone)") n++;
+		return n;
+	}
+
+	static Health Target(string name)
+	{
+		var go = Inactive(name);
+		var health = go.AddComponent<Health>();
+		health.deathOption = Health.DeathOptions.Nothing;
+		Inactive("Body", go.transform).AddComponent<Rigidbody>().isKinematic = true;
+		return health;
+	}
+
+	[Fact]
+	public void BarrelAwards_OnlyAChainedExplosionThatWillDestroyTheBarrelGivesTheAward()
+	{
+		var award = Prefab("ChainReaction");
+		Health plain = Target("Barrel1"), chained = Target("Barrel2");
+		foreach (var barrel in new[] { plain, chained })
+		{
+			barrel.gameObject.AddComponent<Shootable>().explosionDamageDelay = 0.3f;
+			barrel.gameObject.AddComponent<BarrelAwards>().chainReaction = award;
+			barrel.gameObject.SetActiveRecursively(true);
+		}
+		plain.SendMessage("OnShot", new Shootable.OnShotParameters { damageType = Health.DamageType.Explosion });
+		Assert.False(plain.Alive());
+		chained.SendMessage("OnShot", new Shootable.OnShotParameters { damageType = Health.DamageType.Explosion, chainReaction = true });
+		Host.Frame();
+		Assert.Equal(1, Count("ChainReaction"));
+		Assert.True(chained.Alive());
+		Host.Run(0.4f);
+		Assert.False(chained.Alive());
+		Assert.Equal(1, Count("ChainReaction"));
+	}
+
+	[Fact]
+	public void MultiHitCallout_HitsOnTheBodyAfterTheKillCallOutEachThresholdOnce()
+	{
+		var enemy = Target("Charlie");
+		var callout = enemy.gameObject.AddComponent<MultiHitCallout>();
+		callout.awardMessages = new[]
+		{
+			new MultiHitCallout.MultiHitAwardMessage { awardMessage = Prefab("Double"), hitThreshold = 2 },
+			new MultiHitCallout.MultiHitAwardMessage { awardMessage = Prefab("Quad"), hitThreshold = 4 },
+		};
+		enemy.gameObject.SetActiveRecursively(true);
+		Host.Frame();
+		for (int i = 0; i < 3; i++) enemy.SendMessage("DamageHealth", new Health.OnDamagedParameters { damage = 1 });
+		Assert.Equal(0, Count("Double"));
+		for (int i = 0; i < 5; i++)
+		{
+			Host.Frame();
+			enemy.SendMessage("DamageHealth", new Health.OnDamagedParameters { damage = 1 });
+		}
+		Assert.Equal(new[] { 1, 1 }, new[] { Count("Double"), Count("Quad") });
+	}
+}
