@@ -12,19 +12,43 @@ public static class Program
 		Debug.Log("Loaded scene " + Application.loadedLevel + " (" + Application.loadedLevelName + ")");
 	}
 
+	static GameObject Inactive(string name, Transform parent)
+	{
+		var go = new GameObject(name);
+		go.active = false;
+		go.transform.parent = parent;
+		return go;
+	}
+
+	// Every scene holds the persistent root; the copy in a later scene removes itself.
 	static void BuildScene(int index)
 	{
-		if (index != 0) return;
-		var splash = new GameObject("Splash");
-		splash.active = false;
-		splash.AddComponent<GUITexture>();
-		splash.AddComponent<SplashController>();
-		splash.active = true;
-
-		var root = new GameObject("PersistantData");
-		root.active = false;
+		var root = Inactive("PersistantData", null);
 		root.tag = "SceneTransferData";
 		root.AddComponent<PersistantDataSingleton>();
+		for (int i = 0; i < 18; i++)
+			Inactive("Level" + i.ToString("D2"), root.transform).AddComponent<LevelData>().gameObject.active = true;
+		root.AddComponent<PersistantLevelDataManager>();
+		root.AddComponent<ScoreReporter>();
+		root.AddComponent<PersistentShowOncePopupData>();
+		root.AddComponent<PersistantGameCenterListener>();
+		root.AddComponent<PersistantCheckpoint>();
+		root.AddComponent<PersistantHeroData>();
 		root.active = true;
+
+		if (index == 0)
+		{
+			var splash = Inactive("Splash", null);
+			splash.AddComponent<GUITexture>();
+			splash.AddComponent<SplashController>();
+			splash.active = true;
+		}
+		else
+		{
+			var timer = Inactive("Timer", null);
+			timer.tag = "Timer";
+			timer.AddComponent<Timer>();
+			timer.active = true;
+		}
 	}
 }
