@@ -1,10 +1,11 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Counts the OnPersistData messages the persistent root relays to its components.</summary>
+/// <summary>Counts the OnRetainData and OnPersistData messages the persistent root relays to its components.</summary>
 public class PersistRecorder : MonoBehaviour
 {
-	public int persisted;
+	public int retained, persisted;
+	void OnRetainData() { retained++; }
 	void OnPersistData() { persisted++; }
 }
 
