@@ -50,6 +50,7 @@ public class LevelSelectButtons : MonoBehaviour
         levelData = persistantDataObject.GetComponent<PersistantLevelDataManager>();
 
         GenerateLevelButtons();
+        DisplayLevelsFromChapter(currentChapter);
 
         scroller.GenerateScrollLimit(); // generate the scroll for this number of level buttons
     }
@@ -119,7 +120,7 @@ public class LevelSelectButtons : MonoBehaviour
 		//nothing to display until the level data has been set up
 		if (levelData == null)
 		{
-			// levelData is set in Start, so OnLevelDataLoaded repeats this chapter later.
+			// levelData is set in Start, which shows this chapter once the buttons exist.
 			return;
 		}
 

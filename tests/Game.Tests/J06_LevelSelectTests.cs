@@ -1,0 +1,145 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>J06: the chapter buttons and the level buttons show the saved progress; tapping an unlocked level loads it.</summary>
+public class J06_LevelSelectTests : GameTest
+{
+	static GameObject Part(string name, Transform parent, int layer = 0)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		go.layer = layer;
+		return go;
+	}
+
+	static Invoker.Listener Listen(Object target, string method)
+	{
+		var listener = new Invoker.Listener();
+		listener.target = target;
+		listener.methodName = method;
+		return listener;
+	}
+
+	// The level button prefab: medals on its root, the text and the tappable launcher under its "Position" node.
+	static GameObject LevelButtonPrefab(int ui)
+	{
+		var prefab = Part("LevelButtonPrefab", Inactive("Prefabs").transform);
+		var medals = prefab.AddComponent<MedalDisplay>();
+		medals.medalRenderers = new Renderer[3];
+		for (int i = 0; i < 3; i++) medals.medalRenderers[i] = Part("Medal" + i, prefab.transform).AddComponent<MeshRenderer>();
+		var position = Part("Position", prefab.transform);
+		Part("LevelButtonText", position.transform).AddComponent<TextMesh>();
+		var button = Part("LevelButton", position.transform, ui);
+		button.AddComponent<BoxCollider>().size = new Vector3(8f, 1.5f, 0.1f);
+		button.AddComponent<UIElement>();
+		var launcher = button.AddComponent<LevelLauncher>();
+		button.AddComponent<UIButton>().onTappedEvent.listeners = new[] { Listen(launcher, "LaunchLevel") };
+		return prefab;
+	}
+
+	static TextMesh Text(string name, Transform parent) { return Part(name, parent).AddComponent<TextMesh>(); }
+
+	// The menu scene: the persistent root with level 2 finished at 250 points, the UI camera and managers,
+	// two chapter buttons and the level select panel.
+	static void Build(int index)
+	{
+		var root = Inactive("PersistantData", null, "SceneTransferData");
+		root.AddComponent<PersistantDataSingleton>();
+		for (int i = 0; i < Host.Scenes.Length; i++)
+		{
+			var data = Part("Level" + i, root.transform).AddComponent<LevelData>();
+			data.medalAwardValues = new[] { 100, 200, 300 };
+			data.displayName = Host.Scenes[i];
+		}
+		var levels = root.AddComponent<PersistantLevelDataManager>();
+		levels.chapterLevelCount = 3;
+		levels.chapterNames = new[] { "Jungle", "Desert" };
+		root.AddComponent<PersistantGameCenterListener>();
+		root.active = true;
+		if (index != 1) return;
+		levels.SetHighscore(2, 250);
+		levels.UnlockLevel(2);
+
+		int ui = LayerMask.NameToLayer("UI");
+		var cam = Inactive("UICamera");
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		var camera = cam.AddComponent<Camera>();
+		camera.cullingMask = 1 << ui;
+		camera.depth = 1;
+		cam.active = true;
+
+		var managers = Inactive("UIManagers", null, "UIManager");
+		managers.AddComponent<UIElementManager>();
+		var menus = managers.AddComponent<UIMenuManager>();
+		var transition = managers.AddComponent<EndScreenSceneTransition>();
+		transition.menuManager = menus;
+		transition.missionControl = managers.AddComponent<MissionControl>();
+		for (int c = 0; c < 2; c++)
+		{
+			var chapter = Part("Chapter" + c, managers.transform, ui);
+			chapter.transform.position = new Vector3(-6f + 12f * c, 3f, 0f);
+			chapter.AddComponent<BoxCollider>();
+			chapter.AddComponent<UIElement>();
+			chapter.AddComponent<ChapterUnlock>().chapterIndex = c;
+			var counter = chapter.AddComponent<ChapterMedalCounter>();
+			counter.chapterNumber = c;
+			counter.chapterName = Text("Name", chapter.transform);
+			counter.medalCounter = Text("Medals", chapter.transform);
+		}
+		var select = Part("LevelSelect", managers.transform).AddComponent<LevelSelectButtons>();
+		select.levelButtonParent = Part("Buttons", select.transform).transform;
+		select.levelButtonParent.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		select.scroller = select.levelButtonParent.gameObject.AddComponent<UIDragScroll>();
+		select.LevelButtonPrefab = LevelButtonPrefab(ui);
+		select.levelButtonSpacing = new Vector3(0f, -2f, 0f);
+		select.gameObject.AddComponent<LevelDataLoadedListener>();
+		managers.active = true;
+	}
+
+	static Transform Button(int i) { return GameObject.Find("Buttons").transform.GetChild(i); }
+
+	static void Tap(float y)
+	{
+		foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+		{
+			var touch = new Touch();
+			touch.position = new Vector2(512f, y);
+			touch.phase = phase;
+			Host.SetTouches(touch);
+			Host.Frame();
+		}
+		Host.SetTouches();
+	}
+
+	[Fact]
+	public void J06_LevelSelect_ShowsProgressAndTapLoadsUnlockedLevel()
+	{
+		Host.Scenes = new[] { "Splash", "Menu", "Jungle1", "Jungle2", "Jungle3", "Desert1", "Desert2", "Desert3" };
+		Host.SceneLoaded = Build;
+		Application.LoadLevel(1);
+		Host.Frame();
+		Host.Frame();
+		Host.Frame();
+		Assert.Equal("2/9", GameObject.Find("Chapter0").GetComponent<ChapterMedalCounter>().medalCounter.text);
+		Assert.Equal("Desert", GameObject.Find("Chapter1").GetComponent<ChapterMedalCounter>().chapterName.text);
+		Assert.Equal("0/9", GameObject.Find("Chapter1").GetComponent<ChapterMedalCounter>().medalCounter.text);
+		Assert.Equal(UIElement.UIElementState.Normal, GameObject.Find("Chapter0").GetComponent<UIElement>().State);
+		Assert.Equal(UIElement.UIElementState.Disabled, GameObject.Find("Chapter1").GetComponent<UIElement>().State);
+
+		Assert.Equal(3, GameObject.Find("Buttons").transform.childCount);
+		Assert.Equal(new Vector3(0f, -2f, 0f), Button(1).Find("Position").localPosition);
+		Assert.Equal("Jungle2", Button(1).GetComponentInChildren<TextMesh>().text);
+		Assert.Equal(2, System.Array.FindAll(Button(0).GetComponent<MedalDisplay>().medalRenderers, r => r.enabled).Length);
+		Assert.Empty(System.Array.FindAll(Button(1).GetComponent<MedalDisplay>().medalRenderers, r => r.enabled));
+		Assert.Equal(4, Button(2).GetComponentInChildren<LevelLauncher>().levelIndex);
+		Assert.Equal(UIElement.UIElementState.Disabled, Button(2).GetComponentInChildren<UIElement>().State);
+
+		// The locked third level ignores a tap; the unlocked second one loads.
+		Tap(384f - 4f / Mathf.Tan(30f * Mathf.Deg2Rad) / 10f * 384f);
+		Host.Run(0.5f);
+		Assert.Equal(1, Application.loadedLevel);
+		Tap(384f - 2f / Mathf.Tan(30f * Mathf.Deg2Rad) / 10f * 384f);
+		Host.Run(0.5f);
+		Assert.Equal("Jungle2", Application.loadedLevelName);
+	}
+}
