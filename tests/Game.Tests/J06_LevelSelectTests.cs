@@ -142,4 +142,35 @@ public class J06_LevelSelectTests : GameTest
 		Host.Run(0.5f);
 		Assert.Equal("Jungle2", Application.loadedLevelName);
 	}
+
+	[Fact]
+	public void J06_ChapterRules_MedalThresholdsChapterSumsAndIndices()
+	{
+		Host.Scenes = new[] { "Splash", "Menu", "Jungle1", "Jungle2", "Jungle3", "Desert1", "Desert2", "Desert3" };
+		Build(0);
+		var m = GameObject.FindWithTag("SceneTransferData").GetComponent<PersistantLevelDataManager>();
+		Assert.Equal(new[] { 5, 6, 7 }, m.GetChapterLevelIndices(1));
+		m.SetHighscore(2, 100);
+		m.SetHighscore(3, 101);
+		m.SetHighscore(4, 301);
+		m.SetHighscore(5, 300);
+		m.SetHighscore(4, 50);
+		// A score equal to a threshold does not earn its medal.
+		Assert.Equal(new[] { 0, 1, 3, 2 }, new[] { m.GetMedalEarnedCount(2), m.GetMedalEarnedCount(3), m.GetMedalEarnedCount(4), m.GetMedalEarnedCount(5) });
+		Assert.Equal(4, m.GetChapterMedalEarnedCount(0));
+		Assert.Equal(2, m.GetChapterMedalEarnedCount(1));
+		Assert.Equal(9, m.GetChapterMaxMedals(1));
+		Assert.Equal(502, m.GetChapterScore(3));
+		Assert.Equal(300, m.GetChapterScore(7));
+		Assert.True(m.IsLastLevelOfChapter(4));
+		Assert.False(m.IsLastLevelOfChapter(5));
+		Assert.Equal("Desert", m.GetChapterNameByLevelIndex(7));
+		Assert.Equal("Jungle", m.GetHeadingTopText(4));
+		Assert.Equal("COMPLETE", m.GetHeadingBottomText(4));
+		Assert.Equal("ACCOMPLISHED", m.GetHeadingBottomText(3));
+		Assert.False(m.ChapterUnlocked(1));
+		m.UnlockLevel(4);
+		Assert.True(m.ChapterUnlocked(1));
+		Assert.False(m.LevelUnlocked(6));
+	}
 }
