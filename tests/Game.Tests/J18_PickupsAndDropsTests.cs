@@ -133,4 +133,64 @@ public class J18_PickupsAndDropsTests : GameTest
 		Tap(dropped[1].transform.position);
 		Assert.True(hero.GetComponent<PlayerArmourController>().HasKevlar());
 	}
+
+	[Fact]
+	public void J18_ArmourOrder_AHelmetWearerGetsKevlarAndFullArmourDropsTheOtherLoot()
+	{
+		HeroScene.World();
+		HeroScene.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 10f));
+		var hero = HeroScene.Hero(new Vector3(-6f, 1.05f, 0f));
+		var controller = hero.GetComponent<PlayerArmourController>();
+		controller.startingHelmet = HeroScene.Prefab("StartHelmet");
+		hero.active = true;
+		var armour = Armour(Placed<PickupArmour>("Armour", -3f, "Armour"));
+		var extra = Armour(Placed<PickupArmour>("Extra", 0f, "Armour"));
+		armour.gameObject.active = extra.gameObject.active = true;
+		Host.Frame();
+		Assert.True(controller.HasHelmet());
+		Assert.False(controller.FullArmour());
+		Assert.Equal(2f, hero.GetComponent<Health>().HealthPoints);
+
+		Tap(armour.transform.position);
+		Assert.True(controller.FullArmour());
+		Assert.Equal(controller.startingHelmet, controller.CurrentHelmetPrefab);
+		Assert.Equal("KEVLAR", HeroScene.Info.textObject.text);
+		Assert.Equal(3f, hero.GetComponent<Health>().HealthPoints);
+		Host.Run(1f);
+		Assert.False(HeroScene.Info.slideOnOff.OnScreen());
+		Tap(extra.transform.position);
+		Assert.Equal(2, Host.Log.FindAll(l => l == "Pickup Touched").Count);
+		Assert.False(HeroScene.Info.slideOnOff.OnScreen());
+
+		var notFull = HeroScene.Prefab("ArmourDrop");
+		var carrier = Carrier(notFull, HeroScene.Prefab("ScoreDrop"), new GameObject[0], new GameObject[0]);
+		carrier.SendMessage("DamageHealth", new Health.OnDamagedParameters { damage = 1 });
+		Host.Frame();
+		Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("ScoreDrop"));
+		Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("ArmourDrop"));
+	}
+
+	[Fact]
+	public void J18_GrenadePickup_TakenOnlyInCoverAndHandedToPlayersGrenade()
+	{
+		var hero = HeroScene.Build(new Vector3(-6f, 1.05f, 0f));
+		var cover = HeroScene.Make("Cover");
+		cover.transform.position = new Vector3(-3f, 1f, 0f);
+		cover.AddComponent<BoxCollider>().isTrigger = true;
+		cover.AddComponent<Cover>().coverAnimations = HeroScene.Set(cover, HeroScene.Model, "Cover");
+		var pickup = Placed<PickupGrenade>("Grenade", -5f);
+		cover.active = pickup.gameObject.active = true;
+		var grenade = hero.GetComponent<PlayersGrenade>();
+		Host.Frame();
+		Tap(pickup.transform.position);
+		Assert.False(grenade.IsHoldingGrenade());
+
+		Host.Run(2f);
+		Assert.Equal(PlayerMovement.MovementState.Cover, hero.GetComponent<PlayerMovement>().State);
+		Tap(pickup.transform.position);
+		Assert.True(grenade.IsHoldingGrenade());
+		Assert.True(grenade.enabled);
+		Assert.False(hero.GetComponent<PlayerShooting>().enabled);
+		Assert.False(hero.GetComponent<PlayerShooting>().CurrentGun.gameObject.activeSelf);
+	}
 }
