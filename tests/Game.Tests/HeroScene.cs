@@ -1,6 +1,7 @@
+using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>The hero as the game's hero prefab holds it, and the scene objects its scripts look up by tag.</summary>
+// The hero as the game's hero prefab holds it, and the scene objects its scripts look up by tag.
 public static class HeroScene
 {
 	public static GameObject Bin, Ui;
@@ -14,15 +15,13 @@ public static class HeroScene
 
 	public static GameObject Make(string name, Transform parent = null, string tag = null)
 	{
-		var go = new GameObject(name);
-		go.active = false;
-		if (parent != null) go.transform.parent = parent;
+		var go = new GameObject(name) { active = false };
 		if (tag != null) go.tag = tag;
-		if (parent == null) roots.Add(go);
+		if (parent != null) go.transform.parent = parent; else roots.Add(go);
 		return go;
 	}
 
-	static readonly System.Collections.Generic.List<GameObject> roots = new System.Collections.Generic.List<GameObject>();
+	static readonly List<GameObject> roots = new List<GameObject>();
 
 	public static AnimationClip Clip(string name, float length = 1f) { return new AnimationClip(name, length); }
 
@@ -49,117 +48,108 @@ public static class HeroScene
 		return go.AddComponent<TextMesh>();
 	}
 
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
 	public static StatCounter Counter(string name, Transform parent = null, string tag = null)
 	{
 		return Text(name, parent, tag).gameObject.AddComponent<StatCounter>();
 	}
 
-	/// <summary>Everything but the hero: transfer data, timer, bin, cameras, UI manager, HUD counters, action button.</summary>
+	// Everything but the hero, activated.
 	public static void World()
 	{
 		roots.Clear();
 		Make("SceneTransferData", null, "SceneTransferData").AddComponent<PersistantCheckpoint>();
 		Make("Timer", null, "Timer").AddComponent<Timer>();
 		Bin = Make("DynamicBin", null, "DynamicBin");
-		var cam = Make("Main Camera", null, "MainCamera");
-		cam.transform.position = new Vector3(0f, 1f, -15f);
-		Camera = cam.AddComponent<Camera>();
+		Camera = Make("Main Camera", null, "MainCamera").AddComponent<Camera>();
+		Camera.transform.position = new Vector3(0f, 1f, -15f);
 		Make("CameraFollow", null, "CameraFollowPlayer").AddComponent<FollowXYZ>();
-		var move = Make("CameraMovement", null, "CameraMovement");
-		Anim(move);
-		move.AddComponent<AnimationPlayer>();
+		Anim(Make("CameraMovement", null, "CameraMovement")).gameObject.AddComponent<AnimationPlayer>();
 
 		Ui = Make("UIManagers", null, "UIManager");
 		Ui.AddComponent<UIElementManager>();
-		var menus = Ui.AddComponent<UIMenuManager>();
 		ContinueScreen = Make("ContinueScreen", Ui.transform).AddComponent<UIMenu>();
-		ContinueScreen.transitions = new UIMenu.UIMenuTransition[0];
-		menus.menus = new[] { ContinueScreen };
-		var info = Make("InfoMessage", Ui.transform);
-		Info = info.AddComponent<InfoMessage>();
-		Info.textObject = Text("Text", info.transform);
-		Info.cachedMessages = new TextMesh[0];
-		Info.backgroundRenderer = Make("Background", info.transform).AddComponent<MeshRenderer>();
-		Info.slideOnOff = Slide(info);
+		Ui.AddComponent<UIMenuManager>().menus = new[] { ContinueScreen };
+		Info = Make("InfoMessage", Ui.transform).AddComponent<InfoMessage>();
+		Info.textObject = Text("Text", Info.transform);
+		Info.backgroundRenderer = Make("Background", Info.transform).AddComponent<MeshRenderer>();
+		Info.slideOnOff = Slide(Info.gameObject);
 
 		var score = Make("Score", null, "ScoreCounter");
-		var scoreCounter = score.AddComponent<ScoreCounter>();
-		scoreCounter.scoreCounter = Counter("Total", score.transform);
-		scoreCounter.hudDisplayScoreCounter = Counter("Display", score.transform);
-		scoreCounter.slideOnOff = Slide(score);
+		var total = score.AddComponent<ScoreCounter>();
+		total.scoreCounter = Counter("Total", score.transform);
+		total.hudDisplayScoreCounter = Counter("Display", score.transform);
+		total.slideOnOff = Slide(score);
 
 		var combo = Make("Combo", null, "ComboCounter");
 		Combo = combo.AddComponent<ComboCounter>();
-		Combo.comboCounter = Counter("Hits", combo.transform);
-		Combo.multiplyCounter = Counter("Multiplier", combo.transform);
-		var digit = Make("Digit", combo.transform).AddComponent<FastDigit>();
-		digit.digits = new TextMesh[0];
+		Combo.comboCounter = Counter("Hits", Combo.transform);
+		Combo.multiplyCounter = Counter("Multiplier", Combo.transform);
+		var digit = Make("Digit", Combo.transform).AddComponent<FastDigit>();
 		Combo.multiplierCount = digit.gameObject.AddComponent<FastDigits>();
 		Combo.multiplierCount.digits = new[] { digit };
 		Combo.slideOnOff = Slide(combo);
 		Combo.animationNode = Anim(combo, Combo.comboHitsGainAnimation = Clip("HitsGain"), Combo.comboMultiGainAnimation = Clip("MultiGain"),
 			Combo.comboTimeoutAnimation = Clip("Timeout", 3f), Combo.killComboAnimation = Clip("KillCombo"));
 
-		var accuracy = Make("Accuracy", null, "AccuracyCounter");
-		Accuracy = accuracy.AddComponent<AccuracyCounter>();
-		Accuracy.totalShots = Counter("Shots", accuracy.transform);
-		Accuracy.totalHits = Counter("Hits", accuracy.transform);
+		Accuracy = Make("Accuracy", null, "AccuracyCounter").AddComponent<AccuracyCounter>();
+		Accuracy.totalShots = Counter("Shots", Accuracy.transform);
+		Accuracy.totalHits = Counter("Hits", Accuracy.transform);
 		ClipAmmo = Counter("Clip", null, "AmmoClipCounter");
 		ReserveAmmo = Counter("Reserve", null, "AmmoReserveCounter");
 		ActionText = Text("ActionButton", Ui.transform);
 		ActionText.gameObject.AddComponent<ActionButtonText>();
 
 		foreach (var go in roots) go.SetActiveRecursively(true);
-		roots.Clear();
 	}
 
 	static GameObject prefabs;
 
-	/// <summary>A prefab (kept under an inactive holder) that pooled instances are cloned from.</summary>
+	// A prefab (under an inactive holder) that pooled instances are cloned from.
 	public static GameObject Prefab(string name)
 	{
 		if (prefabs == null) prefabs = Make("Prefabs");
-		var go = new GameObject(name);
-		go.transform.parent = prefabs.transform;
-		return go;
+		return Child(prefabs, name);
 	}
 
-	/// <summary>A gun prefab: PlayerGun with its flash clip, muzzle locator and light effect.</summary>
+	// A gun prefab with its flash clip, muzzle locator and light.
 	public static PlayerGun Gun(string name, int roundsPerClip = 30, int clipsLeft = 0, bool infinite = true)
 	{
 		var go = Prefab(name);
 		go.AddComponent<AudioSource>();
 		var flash = Clip(name + "Flash", 0.1f);
 		Anim(go, flash);
-		new GameObject("MuzzleFlash_Locator").transform.parent = go.transform;
+		Child(go, "MuzzleFlash_Locator");
 		var gun = go.AddComponent<PlayerGun>();
 		gun.displayName = name;
 		gun.roundsPerClip = roundsPerClip;
 		gun.clipsLeft = clipsLeft;
 		gun.infinateAmmo = infinite;
-		gun.spread = 0f;
 		gun.muzzleFlashLightAnimation = flash;
 		gun.muzzleFlashEffect = Prefab("Light");
 		Anim(gun.muzzleFlashEffect, Clip("Light", 0.1f));
 		return gun;
 	}
 
-	/// <summary>An animation set whose clips are added to the hero's model under their names.</summary>
+	// An animation set whose clips are added to the hero's model under their names.
 	public static PlayerAnimationSet Set(GameObject on, Animation model, string prefix)
 	{
 		var set = on.AddComponent<PlayerAnimationSet>();
-		Anim(model.gameObject, set.idleAnimation = Clip(prefix + "Idle"), set.throwAnimation = Clip(prefix + "Throw"),
-			set.aimAnimation = Clip(prefix + "Aim"), set.reloadAnimation = Clip(prefix + "Reload"), set.deathAnimation = Clip(prefix + "Death"),
-			set.respawnAnimation = Clip(prefix + "Respawn"), set.jumpAnimation = Clip(prefix + "Jump"), set.climbAnimation = Clip(prefix + "Climb"),
-			set.rollAnimation = Clip(prefix + "Roll", 0.5f), set.newWeaponAnimation = Clip(prefix + "NewWeapon"),
-			set.coverBored = Clip(prefix + "Bored", 2f), set.jumpShoot = Clip(prefix + "JumpShoot"), set.specialAnimation = Clip(prefix + "Special"));
+		foreach (var f in typeof(PlayerAnimationSet).GetFields())
+			if (f.FieldType == typeof(AnimationClip)) { var c = Clip(prefix + f.Name); f.SetValue(set, c); Anim(model.gameObject, c); }
 		model[set.idleAnimation.name].wrapMode = WrapMode.Loop;
 		return set;
 	}
 
 	public static Animation Model;
 
-	/// <summary>The hero at position on the "Player" layer, with startingGun (and defaultGun for when ammo runs out); built inactive.</summary>
+	// The hero, built inactive; defaultGun is taken when ammo runs out.
 	public static GameObject Hero(Vector3 position, PlayerGun startingGun = null, PlayerGun defaultGun = null)
 	{
 		var hero = Make("Hero", null, "Player");
@@ -168,15 +158,10 @@ public static class HeroScene
 		hero.AddComponent<Rigidbody>();
 		hero.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
 		hero.AddComponent<AudioSource>();
-		var model = new GameObject("Model");
-		model.transform.parent = hero.transform;
-		Model = Anim(model);
-		foreach (var node in new[] { "Hip", "Wrist_Right", "Wrist_Left", "Kevlar", "Head", "AimNode" })
-			new GameObject(node).transform.parent = model.transform;
-		hero.transform.FindChildRecursive("Hip").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material("");
-		hero.transform.FindChildRecursive("Kevlar").gameObject.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material("");
-		var recoil = new GameObject("Recoil");
-		recoil.transform.parent = hero.transform;
+		Model = Anim(Child(hero, "Model"));
+		foreach (var node in new[] { "Wrist_Right", "Wrist_Left", "Head", "AimNode" }) Child(Model.gameObject, node);
+		Child(Model.gameObject, "Hip").AddComponent<MeshRenderer>().sharedMaterial = new Material("");
+		Child(Model.gameObject, "Kevlar").AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material("");
 
 		var runSet = Set(hero, Model, "Run");
 		var health = hero.AddComponent<Health>();
@@ -191,7 +176,6 @@ public static class HeroScene
 		movement.speedCurve = AnimationCurve.Linear(0f, 2f, 1f, 6f);
 		movement.stopCurve = AnimationCurve.Linear(0f, 3f, 0.3f, 0f);
 		movement.jumpVelocity = 6f;
-		movement.jumpBlockingAnimations = new AnimationClip[0];
 		movement.runAnimations = runSet;
 		movement.charlieAimNode = hero.transform.FindChildRecursive("AimNode");
 		movement.cameraDefaultPosition = Clip("CameraDefault");
@@ -201,9 +185,7 @@ public static class HeroScene
 		shooting.defaultGun = (defaultGun ?? startingGun ?? Gun("Pistol")).gameObject;
 		shooting.playerShootableLayers = LayerMask.GetMask("Default", "Enemy");
 		shooting.charlieLayers = LayerMask.GetMask("Enemy");
-		shooting.dangerBulletLayers = 0;
-		shooting.blockingAnimation = new AnimationClip[0];
-		shooting.recoilAnimationNode = Anim(recoil, shooting.aimRotationAnimation = Clip("AimYaw"),
+		shooting.recoilAnimationNode = Anim(Child(hero, "Recoil"), shooting.aimRotationAnimation = Clip("AimYaw"),
 			shooting.aimRotationPitchAnimation = Clip("AimPitch"), shooting.recoilDetailAnimation = Clip("Recoil", 0.2f));
 
 		var grenade = hero.AddComponent<PlayersGrenade>();
@@ -229,7 +211,7 @@ public static class HeroScene
 		return hero;
 	}
 
-	/// <summary>World, a ground strip along x under the hero, and the hero on it, activated.</summary>
+	// World, a ground strip along x under the hero, and the hero on it, activated.
 	public static GameObject Build(Vector3 position, PlayerGun startingGun = null, PlayerGun defaultGun = null)
 	{
 		World();
@@ -249,7 +231,7 @@ public static class HeroScene
 		return go;
 	}
 
-	/// <summary>A shootable enemy box on the "Enemy" layer with its Health; activated.</summary>
+	// A shootable enemy box on the "Enemy" layer with its Health; activated.
 	public static Health Enemy(Vector3 position, int health = 5)
 	{
 		var go = Make("Enemy");

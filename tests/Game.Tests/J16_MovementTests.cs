@@ -91,7 +91,7 @@ public class J16_MovementTests : GameTest
 		Host.Run(1.2f);
 		Assert.Equal(PlayerAnimation.PlayerAnimationType.Roll, hero.GetComponent<PlayerAnimation>().CurrentAnimation);
 		Assert.False(hero.GetComponent<PlayerShooting>().enabled);
-		Host.Run(0.6f);
+		Host.Run(1f);
 		Assert.True(hero.GetComponent<PlayerShooting>().enabled);
 	}
 

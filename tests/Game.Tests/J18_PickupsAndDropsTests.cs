@@ -21,8 +21,6 @@ public class J18_PickupsAndDropsTests : GameTest
 		go.AddComponent<BoxCollider>();
 		var pickup = go.AddComponent<T>();
 		pickup.pickupMessage = message;
-		pickup.renderers = new Renderer[0];
-		pickup.fakeScaleLayers = new Transform[0];
 		go.AddComponent<Shootable>().pickUpItem = pickup;
 		return pickup;
 	}
@@ -97,7 +95,6 @@ public class J18_PickupsAndDropsTests : GameTest
 		dropGun.dropOnDeath = true;
 		dropGun.dropShotguns = guns[0];
 		dropGun.dropMachineGuns = guns[1];
-		dropGun.dropBazookas = new GameObject[0];
 		var dropArmour = carrier.gameObject.AddComponent<DropArmour>();
 		dropArmour.dropOnDeath = true;
 		dropArmour.dropObjects = new[] { notFull, full };
