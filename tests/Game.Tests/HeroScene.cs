@@ -111,7 +111,7 @@ public static class HeroScene
 
 	static GameObject prefabs;
 
-	// A prefab (under an inactive holder) that pooled instances are cloned from.
+	// A prefab, kept under an inactive holder.
 	public static GameObject Prefab(string name)
 	{
 		if (prefabs == null) prefabs = Make("Prefabs");
