@@ -89,4 +89,25 @@ public class J17_ShootingTests : GameTest
 		Assert.Equal(12, HeroScene.ClipAmmo.Count);
 		Assert.True(HeroScene.ReserveAmmo.Infinity);
 	}
+
+	[Fact]
+	public void J17_WarmUp_HeldAutomaticGunFiresFasterOnceWarmAndSpendsOneRoundPerVolley()
+	{
+		var gun = HeroScene.Gun("Minigun", 100);
+		gun.automatic = true;
+		gun.rateOfFire = 10f;
+		gun.warmUpTime = 1f;
+		gun.burstNumber = 3;
+		HeroScene.Build(new Vector3(-4f, 1.05f, 0f), gun);
+		var enemy = HeroScene.Enemy(new Vector3(4f, 1f, 0f), 1000);
+		Host.Frame();
+		Touch(enemy.transform.position, TouchPhase.Began);
+		for (int i = 1; i < 60; i++) Touch(enemy.transform.position, TouchPhase.Stationary);
+		int coldShots = 100 - HeroScene.ClipAmmo.Count;
+		Assert.InRange(coldShots, 6, 9);
+		for (int i = 0; i < 60; i++) Touch(enemy.transform.position, TouchPhase.Stationary);
+		Assert.InRange(100 - HeroScene.ClipAmmo.Count - coldShots, 9, 11);
+		Assert.Equal(3 * (100 - HeroScene.ClipAmmo.Count), HeroScene.Accuracy.totalShots.Count);
+		Assert.Equal(1000f - HeroScene.Accuracy.totalShots.Count, enemy.HealthPoints);
+	}
 }
