@@ -81,7 +81,7 @@ public class J20_HeroDeathTests : GameTest
 		var movement = hero.GetComponent<PlayerMovement>();
 		Host.Run(1.5f);
 		Assert.Equal(2f, health.HealthPoints);
-		Assert.True(HeroScene.Model.IsPlaying("SpikesDeath"));
+		Assert.True(HeroScene.Model.IsPlaying("SpikesdeathAnimation"));
 		Host.Run(1f);
 		Assert.Equal(PlayerMovement.MovementState.Static, movement.State);
 		Assert.InRange(hero.transform.position.x, -0.1f, 0.1f);

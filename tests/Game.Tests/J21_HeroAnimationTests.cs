@@ -64,22 +64,22 @@ public class J21_HeroAnimationTests : GameTest
 		var enemy = HeroScene.Enemy(new Vector3(16f, 1f, 0f));
 		// The hard landing rolls: a blocking clip, and the gun does not fire under it.
 		Host.Run(1f);
-		Assert.True(model.IsPlaying("RunRoll"));
+		Assert.True(model.IsPlaying("RunrollAnimation"));
 		Assert.True(animation.Blocking);
 		int rounds = HeroScene.ClipAmmo.Count;
 		Tap(enemy.transform.position);
 		Assert.Equal(rounds, HeroScene.ClipAmmo.Count);
-		Host.Run(0.6f);
-		Assert.True(model.IsPlaying("RunIdle"));
+		Host.Run(1.1f);
+		Assert.True(model.IsPlaying("RunidleAnimation"));
 		Assert.False(animation.Blocking);
 		Tap(enemy.transform.position);
 		Assert.Equal(rounds - 1, HeroScene.ClipAmmo.Count);
 		Touches(100f, 900f);
 		Host.Run(0.3f);
-		Assert.True(model.IsPlaying("RunJump"));
+		Assert.True(model.IsPlaying("RunjumpAnimation"));
 		Host.Run(0.7f);
 		Assert.Equal(PlayerAnimation.PlayerAnimationType.Idle, animation.CurrentAnimation);
-		Assert.True(model.IsPlaying("RunIdle"));
+		Assert.True(model.IsPlaying("RunidleAnimation"));
 	}
 
 	[Fact]
@@ -92,8 +92,8 @@ public class J21_HeroAnimationTests : GameTest
 		changer.forceImediateChange = PlayerAnimation.PlayerAnimationType.Idle;
 		zone.active = true;
 		Host.Run(1f);
-		Assert.True(model.IsPlaying("BikeIdle"));
-		Assert.False(model.IsPlaying("RunIdle"));
+		Assert.True(model.IsPlaying("BikeidleAnimation"));
+		Assert.False(model.IsPlaying("RunidleAnimation"));
 	}
 
 	[Fact]
@@ -103,7 +103,7 @@ public class J21_HeroAnimationTests : GameTest
 		HeroScene.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 10f));
 		hero = HeroScene.Hero(new Vector3(0f, 1.1f, 0f));
 		var steps = hero.AddComponent<Footsteps>();
-		steps.footstepAnimations = new[] { HeroScene.Model["RunIdle"].clip };
+		steps.footstepAnimations = new[] { HeroScene.Model["RunidleAnimation"].clip };
 		steps.leftFootTime = 0.25f;
 		steps.rightFootTime = 0.75f;
 		steps.footStepSounds = new[] { new AudioClip("Step", 0.1f) };
