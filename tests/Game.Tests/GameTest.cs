@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,10 @@ public abstract class GameTest : IDisposable
 	{
 		Host.Reset();
 		GameCenterBinding.ResetForTest();
+		// Kill tallies are shared by every enemy for the life of the game (no scene load clears them); a fresh run has had no kill.
+		foreach (var type in new[] { typeof(CharlieAwards), typeof(ChickenAwards) })
+			foreach (var f in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+				f.SetValue(null, f.Name == "lastKillTime" ? -10f : Activator.CreateInstance(f.FieldType));
 		Host.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 	}
 

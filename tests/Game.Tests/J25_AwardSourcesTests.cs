@@ -77,4 +77,34 @@ public class J25_AwardSourcesTests : GameTest
 		}
 		Assert.Equal(new[] { 1, 1 }, new[] { Count("Double"), Count("Quad") });
 	}
+
+	[Fact]
+	public void J25_ChickenAwards_ABulletOverkillABlastOverkillThenAChainedKillEachCallOut()
+	{
+		GameObject over = Prefab("OverKill"), blast = Prefab("BlastKill"), chain = Prefab("Chain"), chain2 = Prefab("Chain2");
+		var chickens = new Health[3];
+		for (int i = 0; i < 3; i++)
+		{
+			chickens[i] = Target("Chicken");
+			chickens[i].transform.GetChild(0).position = new Vector3(2 * i, 0, 0);
+			chickens[i].gameObject.AddComponent<Shootable>();
+			var awards = chickens[i].gameObject.AddComponent<ChickenAwards>();
+			awards.awardSpawnOffset = Vector3.up;
+			awards.overKillAward = over;
+			awards.explosionKillAward = blast;
+			awards.chainKillMessages = new[] { chain, chain2 };
+			chickens[i].gameObject.SetActiveRecursively(true);
+		}
+		Host.Frame();
+		var kinds = new[] { Health.DamageType.Bullet, Health.DamageType.Explosion, Health.DamageType.Bullet };
+		for (int i = 0; i < 3; i++)
+		{
+			chickens[i].SendMessage("OnShot", new Shootable.OnShotParameters { damage = i < 2 ? 3 : 1, damageType = kinds[i] });
+			Host.Run(0.5f);
+		}
+		var names = new string[bin.transform.childCount];
+		for (int i = 0; i < names.Length; i++) names[i] = bin.transform.GetChild(i).name;
+		Assert.Equal(new[] { "OverKill(Clone)", "BlastKill(Clone)", "Chain2(Clone)" }, names);
+		Assert.Equal(new Vector3(0, 1, 0), bin.transform.GetChild(0).position);
+	}
 }

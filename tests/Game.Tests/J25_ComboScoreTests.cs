@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,9 +10,6 @@ public class J25_ComboScoreTests : GameTest
 
 	public J25_ComboScoreTests()
 	{
-		// Kill times are shared by every enemy for the life of the game; a fresh run starts with none.
-		foreach (FieldInfo f in typeof(CharlieAwards).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-			f.SetValue(null, f.Name == "lastKillTime" ? -10f : System.Activator.CreateInstance(f.FieldType));
 		bin = Inactive("Bin", null, "DynamicBin");
 		var hud = Inactive("Score", null, "ScoreCounter");
 		score = hud.AddComponent<ScoreCounter>();
