@@ -111,4 +111,47 @@ public class J04_MenusTests : GameTest
 		Assert.True(Shown(main));
 		Assert.Same(manager, main.currentMenuManager);
 	}
+
+	[Fact]
+	public void J04_Menus_PopMenuAndClearSwapBackgroundsAtOnce()
+	{
+		BuildScene();
+		manager.ShowMenu("Options", UIMenuManager.StackOptions.Push);
+		Assert.True(Shown(options) && Shown(back) && !Shown(main));
+		manager.PopMenu();
+		Assert.True(Shown(main) && !Shown(options) && !Shown(back));
+
+		// Clear hides the top menu and forgets the rest; keeping it leaves nothing below it.
+		manager.ShowMenu(options, UIMenuManager.StackOptions.Push);
+		manager.ClearMenuStack(true);
+		manager.PopMenu();
+		Assert.False(Shown(options) || Shown(back) || Shown(main));
+		manager.ShowMenu(pause, UIMenuManager.StackOptions.Push);
+		manager.ClearMenuStack();
+		Assert.False(Shown(pause));
+	}
+
+	[Fact]
+	public void J04_Menus_TransitionsRunInRealTimeWhilePaused()
+	{
+		BuildScene();
+		Time.timeScale = 0f;
+		manager.TransitionToMenu("Options", F, UIMenuManager.StackOptions.Push);
+		Host.Run(0.7f);
+		Assert.False(manager.Transitioning || Shown(main));
+		Assert.True(Shown(options));
+	}
+
+	[Fact]
+	public void J04_Menus_SceneSpecificSetupShowsTheSceneDefault()
+	{
+		var setup = Inactive("SceneSetup");
+		setup.AddComponent<SceneSpecificSetup>().defaultMenuName = "Pause";
+		setup.active = true;
+		BuildScene();
+		Host.Run(0.5f);
+		Assert.True(Shown(pause) && !Shown(main));
+		manager.PopTransitionMenu();
+		Assert.False(Shown(pause) || Shown(main));
+	}
 }
