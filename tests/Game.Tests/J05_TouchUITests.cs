@@ -1,13 +1,15 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Counts the calls a button's listener receives.</summary>
 public class TapCounter : MonoBehaviour
 {
-	public int taps, cancels, downs;
+	public int taps, cancels, downs, ups;
 	public void Tapped() { taps++; }
 	public void Canceled() { cancels++; }
 	public void Down() { downs++; }
+	public void Up() { ups++; }
 }
 
 /// <summary>J05: a touch reaches a UIButton through InputManager, UIElementManager and UIElement.</summary>
@@ -15,7 +17,7 @@ public class J05_TouchUITests : GameTest
 {
 	TapCounter counter;
 
-	static Invoker.Listener Listen(MonoBehaviour target, string method)
+	internal static Invoker.Listener Listen(MonoBehaviour target, string method)
 	{
 		var listener = new Invoker.Listener();
 		listener.target = target;
@@ -23,12 +25,14 @@ public class J05_TouchUITests : GameTest
 		return listener;
 	}
 
+	void BuildScene() { counter = UIScene().AddComponent<TapCounter>(); }
+
 	// The UI manager object with its UIElementManager, and the camera that draws the UI layer.
-	void BuildScene()
+	internal static GameObject UIScene()
 	{
 		var ui = Inactive("UIManagers", null, "UIManager");
 		ui.AddComponent<UIElementManager>();
-		counter = ui.AddComponent<TapCounter>();
+		ui.AddComponent<DeltaRealtimeUpdater>();
 		ui.active = true;
 		var cam = Inactive("UICamera");
 		cam.transform.position = new Vector3(0f, 0f, -10f);
@@ -36,17 +40,27 @@ public class J05_TouchUITests : GameTest
 		camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
 		camera.depth = 1;
 		cam.active = true;
+		return ui;
 	}
 
-	// A button at z in front of the UI camera, filling the middle of the screen.
-	UIButton Button(string name, float z, bool startDisabled = false)
+	// An element at z in front of the UI camera, filling the middle of the screen (built inactive).
+	internal static GameObject Element(string name, float z, float size = 4f)
 	{
 		var go = Inactive(name);
 		go.layer = LayerMask.NameToLayer("UI");
 		go.transform.position = new Vector3(0f, 0f, z);
-		go.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 0.1f);
-		go.AddComponent<UIElement>().startDisabled = startDisabled;
+		go.AddComponent<BoxCollider>().size = new Vector3(size, size, 0.1f);
+		go.AddComponent<UIElement>();
+		go.AddComponent<AudioSource>();
+		return go;
+	}
+
+	UIButton Button(string name, float z, bool startDisabled = false)
+	{
+		var go = Element(name, z);
+		go.GetComponent<UIElement>().startDisabled = startDisabled;
 		var button = go.AddComponent<UIButton>();
+		button.onUpEvent.listeners = new[] { Listen(counter, "Up") };
 		button.onTappedEvent.listeners = new[] { Listen(counter, "Tapped") };
 		button.onCanceledEvent.listeners = new[] { Listen(counter, "Canceled") };
 		button.onDownEvent.listeners = new[] { Listen(counter, "Down") };
@@ -63,12 +77,22 @@ public class J05_TouchUITests : GameTest
 		return touch;
 	}
 
-	void Tap()
+	internal static void Tap() { Drag(384f, 384f, 0f); }
+
+	// Pressed at y, moved to toY (unless the same), released there, then given time to settle; at the
+	// device's 30 frames a second, so each frame has a physics step to carry a rigidbody's move.
+	static void Drag(float y, float toY, float settle = 0.1f)
 	{
-		Host.SetTouches(At(TouchPhase.Began));
-		Host.Frame();
-		Host.SetTouches(At(TouchPhase.Ended));
-		Host.Frame();
+		Host.SetTouches(At(TouchPhase.Began, 512f, y));
+		Host.Frame(1f / 30f);
+		if (toY != y)
+		{
+			Host.SetTouches(At(TouchPhase.Moved, 512f, toY));
+			Host.Frame(1f / 30f);
+		}
+		Host.SetTouches(At(TouchPhase.Ended, 512f, toY));
+		Host.Frame(1f / 30f);
+		Host.Run(settle, 1f / 30f);
 	}
 
 	[Fact]
@@ -158,6 +182,84 @@ public class J05_TouchUITests : GameTest
 		Host.SetMouseButton(0, false);
 		Host.Frame();
 		Assert.Equal(TouchPhase.Ended, InputManager.inputData[0].phase);
+		Assert.Equal(1, counter.taps);
+	}
+
+	[Fact]
+	public void J05_TouchUI_ButtonFiresDownAndUpWithItsSounds()
+	{
+		BuildScene();
+		var button = Button("Fire", 0f);
+		button.onDownSound = new AudioClip("down", 0.1f);
+		button.onUpSound = new AudioClip("up", 0.1f);
+		button.onTappedSound = new AudioClip("tapped", 0.1f);
+		Host.Frame();
+		Tap();
+		Assert.Equal(new[] { 1, 1, 1 }, new[] { counter.downs, counter.ups, counter.taps });
+		Assert.Equal(new[] { "down", "up", "tapped" }, button.audio.oneShots.Select(c => c.name));
+	}
+
+	[Fact]
+	public void J05_TouchUI_ToggleCyclesItsStatesByLayer()
+	{
+		BuildScene();
+		int ui = LayerMask.NameToLayer("UI"), off = LayerMask.NameToLayer("ToggledOff");
+		var go = Element("SoundToggle", 0f);
+		var toggle = go.AddComponent<UIToggle>();
+		toggle.toggleStates = new UIToggle.ToggleState[2];
+		for (int i = 0; i < 2; i++)
+		{
+			var state = toggle.toggleStates[i] = new UIToggle.ToggleState();
+			state.toggleStateObject = Inactive("State" + i, go.transform);
+			state.toggleStateObject.layer = ui;
+			state.toggleStateObject.active = true;
+			state.deactivatedLayerMask = 1 << off;
+			state.toggleStateActiveSound = new AudioClip("state" + i, 0.1f);
+			(state.onActivatedEvent = state.toggleStateObject.AddComponent<InvokerComponent>()).invoker.listeners = new[] { Listen(counter, "Tapped") };
+			(state.onDeactivatedEvent = state.toggleStateObject.AddComponent<InvokerComponent>()).invoker.listeners = new[] { Listen(counter, "Canceled") };
+		}
+		go.active = true;
+		Host.Frame();
+		Assert.Equal(new[] { ui, off }, toggle.toggleStates.Select(t => t.toggleStateObject.layer));
+		Tap();
+		Assert.Equal(new[] { off, ui }, toggle.toggleStates.Select(t => t.toggleStateObject.layer));
+		Assert.Equal(new[] { 1, 1 }, new[] { counter.taps, counter.cancels });
+		Assert.Equal("state1", go.audio.oneShots.Single().name);
+		Tap();
+		Assert.Equal(0, toggle.CurrentToggleStateIndex);
+		Assert.Equal(new[] { ui, off }, toggle.toggleStates.Select(t => t.toggleStateObject.layer));
+	}
+
+	[Fact]
+	public void J05_TouchUI_DragScrollsWithinItsLimits()
+	{
+		BuildScene();
+		var go = Element("List", 0f, 20f);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		var scroll = go.AddComponent<UIDragScroll>();
+		scroll.upperScrollLimit = new Vector3(0f, 2f, 0f);
+		scroll.inerita = false;
+		go.active = true;
+		Host.Frame();
+		Drag(384f, 434f);
+		Assert.InRange(go.transform.position.y, 0.5f, 1f);
+		Drag(384f, 734f);
+		Assert.Equal(2f, go.transform.position.y, 3);
+		Drag(734f, 84f);
+		Assert.Equal(0f, go.transform.position.y, 3);
+	}
+
+	[Fact]
+	public void J05_TouchUI_ActivateUIElementEnablesAfterItsDelay()
+	{
+		BuildScene();
+		var button = Button("Continue", 0f);
+		button.gameObject.AddComponent<ActivateUIElement>().delay = 0.5f;
+		Host.Run(0.3f);
+		Tap();
+		Assert.Equal(0, counter.taps);
+		Host.Run(0.3f);
+		Tap();
 		Assert.Equal(1, counter.taps);
 	}
 }
