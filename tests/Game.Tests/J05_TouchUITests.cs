@@ -81,7 +81,7 @@ public class J05_TouchUITests : GameTest
 
 	// Pressed at y, moved to toY (unless the same), released there, then given time to settle; at the
 	// device's 30 frames a second, so each frame has a physics step to carry a rigidbody's move.
-	static void Drag(float y, float toY, float settle = 0.1f)
+	internal static void Drag(float y, float toY, float settle = 0.1f)
 	{
 		Host.SetTouches(At(TouchPhase.Began, 512f, y));
 		Host.Frame(1f / 30f);
@@ -197,56 +197,6 @@ public class J05_TouchUITests : GameTest
 		Tap();
 		Assert.Equal(new[] { 1, 1, 1 }, new[] { counter.downs, counter.ups, counter.taps });
 		Assert.Equal(new[] { "down", "up", "tapped" }, button.audio.oneShots.Select(c => c.name));
-	}
-
-	[Fact]
-	public void J05_TouchUI_ToggleCyclesItsStatesByLayer()
-	{
-		BuildScene();
-		int ui = LayerMask.NameToLayer("UI"), off = LayerMask.NameToLayer("ToggledOff");
-		var go = Element("SoundToggle", 0f);
-		var toggle = go.AddComponent<UIToggle>();
-		toggle.toggleStates = new UIToggle.ToggleState[2];
-		for (int i = 0; i < 2; i++)
-		{
-			var state = toggle.toggleStates[i] = new UIToggle.ToggleState();
-			state.toggleStateObject = Inactive("State" + i, go.transform);
-			state.toggleStateObject.layer = ui;
-			state.toggleStateObject.active = true;
-			state.deactivatedLayerMask = 1 << off;
-			state.toggleStateActiveSound = new AudioClip("state" + i, 0.1f);
-			(state.onActivatedEvent = state.toggleStateObject.AddComponent<InvokerComponent>()).invoker.listeners = new[] { Listen(counter, "Tapped") };
-			(state.onDeactivatedEvent = state.toggleStateObject.AddComponent<InvokerComponent>()).invoker.listeners = new[] { Listen(counter, "Canceled") };
-		}
-		go.active = true;
-		Host.Frame();
-		Assert.Equal(new[] { ui, off }, toggle.toggleStates.Select(t => t.toggleStateObject.layer));
-		Tap();
-		Assert.Equal(new[] { off, ui }, toggle.toggleStates.Select(t => t.toggleStateObject.layer));
-		Assert.Equal(new[] { 1, 1 }, new[] { counter.taps, counter.cancels });
-		Assert.Equal("state1", go.audio.oneShots.Single().name);
-		Tap();
-		Assert.Equal(0, toggle.CurrentToggleStateIndex);
-		Assert.Equal(new[] { ui, off }, toggle.toggleStates.Select(t => t.toggleStateObject.layer));
-	}
-
-	[Fact]
-	public void J05_TouchUI_DragScrollsWithinItsLimits()
-	{
-		BuildScene();
-		var go = Element("List", 0f, 20f);
-		go.AddComponent<Rigidbody>().isKinematic = true;
-		var scroll = go.AddComponent<UIDragScroll>();
-		scroll.upperScrollLimit = new Vector3(0f, 2f, 0f);
-		scroll.inerita = false;
-		go.active = true;
-		Host.Frame();
-		Drag(384f, 434f);
-		Assert.InRange(go.transform.position.y, 0.5f, 1f);
-		Drag(384f, 734f);
-		Assert.Equal(2f, go.transform.position.y, 3);
-		Drag(734f, 84f);
-		Assert.Equal(0f, go.transform.position.y, 3);
 	}
 
 	[Fact]
