@@ -16,8 +16,15 @@ public static class GameCenterBinding
 	static bool failReports;
 	static readonly Dictionary<string, Dictionary<string, GameCenterScore>> leaderboards = new Dictionary<string, Dictionary<string, GameCenterScore>>();
 
-	/// <summary>A player signs in on the device: Game Center becomes available with them authenticated.</summary>
-	public static void SignInForTest(string playerId) { signedInPlayer = playerId; }
+	/// <summary>A player signs in on the device (null: signs out): Game Center becomes available with them
+	/// authenticated, and the plug-in raises playerAuthenticated (playerLoggedOut).</summary>
+	public static void SignInForTest(string playerId)
+	{
+		bool wasSignedIn = signedInPlayer != null;
+		signedInPlayer = playerId;
+		if(playerId != null) GameCenterManager.PlayerAuthenticated();
+		else if(wasSignedIn) GameCenterManager.PlayerLoggedOut();
+	}
 
 	/// <summary>While set, every score report fails (as with no network).</summary>
 	public static void FailReportsForTest(bool fail) { failReports = fail; }

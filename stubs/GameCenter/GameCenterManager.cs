@@ -14,6 +14,7 @@ public static class GameCenterManager
 	public static event Action<string> retrieveScoresForPlayerIdFailed;
 
 	internal static void PlayerAuthenticated() { if(playerAuthenticated != null) playerAuthenticated(); }
+	internal static void PlayerLoggedOut() { if(playerLoggedOut != null) playerLoggedOut(); }
 	internal static void PlayerFailedToAuthenticate(string error) { if(playerFailedToAuthenticate != null) playerFailedToAuthenticate(error); }
 	internal static void ReportScoreFinished(string category) { if(reportScoreFinished != null) reportScoreFinished(category); }
 	internal static void ReportScoreFailed(string category) { if(reportScoreFailed != null) reportScoreFailed(category); }

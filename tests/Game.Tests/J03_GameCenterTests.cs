@@ -82,4 +82,56 @@ public class J03_GameCenterTests : GameTest
 		Assert.Equal(500, manager.GetChapterScoreForLevel(3));
 		Assert.Equal("1", Rank(manager));
 	}
+
+	[Fact]
+	public void J03_GameCenter_ListenerFollowsSignInAndSignOut()
+	{
+		// The player's progress from an earlier session, saved under their name.
+		GameCenterBinding.SignInForTest("player");
+		var manager = Root();
+		FinishLevel3(manager, 500);
+		manager.SendMessage("SaveLevelData");
+		UnityEngine.Object.DestroyImmediate(manager.gameObject);
+
+		GameCenterBinding.SignInForTest(null);
+		manager = Root();
+		Assert.Equal(0, manager.GetHighscore(3));
+		GameCenterBinding.SignInForTest("player");
+		Assert.Equal(500, manager.GetHighscore(3));
+		Assert.Equal("1", Rank(manager));
+		GameCenterBinding.SignInForTest(null);
+		Assert.Equal(0, manager.GetHighscore(3));
+		Assert.Equal("OFFLINE", Rank(manager));
+	}
+
+	[Fact]
+	public void J03_GameCenter_FailedReportIsRetriedWithTheNextReport()
+	{
+		GameCenterBinding.SignInForTest("player");
+		GameCenterBinding.FailReportsForTest(true);
+		var manager = Root();
+		FinishLevel3(manager, 500);
+		GameCenterBinding.FailReportsForTest(false);
+		// Level 18 is in chapter 1: its reports go first, then the failed chapter 0 one.
+		manager.SetHighscore(18, 100);
+		manager.SubmitOnlineScore(18);
+		Assert.Equal(500, manager.GetChapterScoreForLevel(3));
+		Assert.Equal("1", Rank(manager));
+	}
+
+	[Fact]
+	public void J03_GameCenter_LeaderboardButtonShowsTheBoards()
+	{
+		GameCenterBinding.SignInForTest("player");
+		var controller = Root().GetComponent<GameCenterController>();
+		J05_TouchUITests.UIScene();
+		var go = J05_TouchUITests.Element("Leaderboards", 0f);
+		go.AddComponent<UIButton>().onTappedEvent.listeners = new[] {
+			J05_TouchUITests.Listen(controller, "ViewGameCenterLeaderboards"),
+			J05_TouchUITests.Listen(controller, "ViewGameCenterLeaderboardsForLevel") };
+		go.active = true;
+		Host.Frame();
+		J05_TouchUITests.Tap();
+		Assert.Equal(new[] { "AllTime", "AllTime chapter_000" }, GameCenterBinding.shownLeaderboards);
+	}
 }
