@@ -14,21 +14,14 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.CompareTag(t); }
 		public override string name { get { return go == null ? base.name : go.name; } set { if (go != null) go.name = value; else base.name = value; } }
 		internal void SetNameRaw(string n) { base.name = n; }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
 
 		public Animation animation { get { return go.animation; } }
 		public AudioSource audio { get { return go.audio; } }
@@ -37,7 +30,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Camera camera { get { return go.camera; } }
 		public ParticleEmitter particleEmitter { get { return go.particleEmitter; } }
-		public GUITexture guiTexture { get { return go.guiTexture; } }
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
@@ -84,7 +76,6 @@ namespace UnityEngine
 	{
 		internal bool started;
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		public bool useGUILayout = true;
 
 		internal override void HierarchyActivated()
 		{
@@ -109,15 +100,12 @@ namespace UnityEngine
 			enabledFlag = ((Behaviour)src).enabledFlag;
 		}
 
-		public static void print(object message) { Debug.Log(message); }
-
 		// Invoke family (scaled time)
 		public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.PendingInvoke(this, methodName, Time.time + time, -1f)); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.invokes.Add(new Host.PendingInvoke(this, methodName, Time.time + time, repeatRate)); }
 		public void CancelInvoke() { Host.invokes.RemoveAll(i => i.target == this); }
 		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.target == this && i.method == methodName); }
 		public bool IsInvoking(string methodName) { return Host.invokes.Any(i => i.target == this && i.method == methodName); }
-		public bool IsInvoking() { return Host.invokes.Any(i => i.target == this); }
 
 		// Coroutines
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -138,16 +126,10 @@ namespace UnityEngine
 			co.methodName = methodName;
 			return co;
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine co in coroutines.ToArray()) if (co.methodName == methodName) co.Stop();
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.ToArray()) if (co.Root == routine) co.Stop();
-		}
-		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToArray()) co.Stop();
@@ -239,9 +221,6 @@ namespace UnityEngine
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	/// <summary>A running coroutine: a stack of iterators stepped once a frame until its wait is over.</summary>
 	public sealed class Coroutine : YieldInstruction
