@@ -14,14 +14,9 @@ namespace UnityEngine
 		internal bool dontDestroyOnLoad;
 		string tagName = "Untagged";
 		public int layer;
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool register)
 		{
@@ -97,11 +92,6 @@ namespace UnityEngine
 
 		// Components
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className)
-		{
-			Type t = Host.FindType(className);
-			return t == null ? null : AddComponent(t);
-		}
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
@@ -116,16 +106,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
-		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (!c.destroyed && TypeNamed(c.GetType(), type)) return c;
-			return null;
-		}
-		static bool TypeNamed(Type t, string n)
-		{
-			for (; t != null; t = t.BaseType) if (t.Name == n) return true;
-			return false;
 		}
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 		public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
@@ -145,7 +125,6 @@ namespace UnityEngine
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			var list = new List<Component>();
@@ -167,7 +146,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
 		// Messages
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
