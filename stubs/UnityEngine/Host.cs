@@ -235,16 +235,6 @@ namespace UnityEngine
 			if (pendingLoadOperation != null) { pendingLoadOperation.done = true; pendingLoadOperation = null; }
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null) return t;
-			}
-			return null;
-		}
-
 		internal static void ReportException(Exception e)
 		{
 			Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
