@@ -7,8 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
-
 	public class Object
 	{
 		static int nextId = 1;
@@ -16,11 +14,8 @@ namespace UnityEngine
 		internal bool destroyed;
 		internal bool destroyPending;
 		string objName = "";
-		public HideFlags hideFlags;
 
 		public virtual string name { get { return objName; } set { objName = value ?? ""; } }
-
-		public int GetInstanceID() { return instanceId; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object o) { return o is Object other ? this == other : o == null && !this; }
@@ -51,8 +46,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			Host.DestroyNow(obj);
 		}
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -102,7 +95,6 @@ namespace UnityEngine
 			return array;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
 	}
 
 	/// <summary>Copies a GameObject hierarchy the way Instantiate does: serialized fields copied, inner references remapped.</summary>
