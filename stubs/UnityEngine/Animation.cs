@@ -7,10 +7,10 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum AnimationBlendMode { Blend = 0 }
 
 	public struct Keyframe
 	{
@@ -29,31 +29,8 @@ namespace UnityEngine
 		public AnimationCurve(params Keyframe[] keys) { m_Keys = (Keyframe[])(keys ?? new Keyframe[0]).Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
 		public AnimationCurve() : this(new Keyframe[0]) { }
 
-		public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = new AnimationCurve(value).m_Keys; } }
 		public int length { get { return m_Keys.Length; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-		/// <summary>Adds a key with smooth tangents; -1 when a key already sits at that time.</summary>
-		public int AddKey(float time, float value)
-		{
-			int i = AddKey(new Keyframe(time, value));
-			if (i < 0) return i;
-			Keyframe k = m_Keys[i];
-			if (i > 0 && i < m_Keys.Length - 1)
-				k.inTangent = k.outTangent = (m_Keys[i + 1].value - m_Keys[i - 1].value) / (m_Keys[i + 1].time - m_Keys[i - 1].time);
-			m_Keys[i] = k;
-			return i;
-		}
-		public int AddKey(Keyframe key)
-		{
-			if (m_Keys.Any(k => k.time == key.time)) return -1;
-			var l = m_Keys.ToList();
-			int i = l.FindIndex(k => k.time > key.time);
-			if (i < 0) i = l.Count;
-			l.Insert(i, key);
-			m_Keys = l.ToArray();
-			return i;
-		}
 
 		public float Evaluate(float time)
 		{
@@ -75,10 +52,6 @@ namespace UnityEngine
 		{
 			float t = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, t), new Keyframe(timeEnd, valueEnd, t, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 		}
 	}
 
@@ -118,7 +91,6 @@ namespace UnityEngine
 		readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
 		float givenLength;
 		public WrapMode wrapMode;
-		public float frameRate = 60f;
 
 		public AnimationClip() { }
 		/// <summary>Host side: a clip of that name and length (a real clip's length comes from its curves).</summary>
@@ -289,12 +261,10 @@ namespace UnityEngine
 		[NonSerialized] internal List<AnimationState> states = new List<AnimationState>();
 		[NonSerialized] readonly List<KeyValuePair<AnimationState, float>> queue = new List<KeyValuePair<AnimationState, float>>();
 		AnimationClip clipValue;
-		WrapMode wrapModeValue;
 		public bool playAutomatically = true;
 		public Bounds localBounds;
 
 		public AnimationClip clip { get { return clipValue; } set { clipValue = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
-		public WrapMode wrapMode { get { return wrapModeValue; } set { wrapModeValue = value; foreach (AnimationState s in states) s.wrapMode = value; } }
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
@@ -305,7 +275,7 @@ namespace UnityEngine
 			AnimationState s = this[newName];
 			if (s == null) states.Add(s = new AnimationState { owner = this, name = newName });
 			s.clip = clip;
-			s.wrapMode = clip.wrapMode == WrapMode.Default ? wrapModeValue : clip.wrapMode;
+			s.wrapMode = clip.wrapMode;
 		}
 
 		public bool isPlaying { get { return states.Any(s => s.enabled); } }
