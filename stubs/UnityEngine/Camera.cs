@@ -61,7 +61,6 @@ namespace UnityEngine
 			return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		/// <summary>From the near plane, away from the camera (along forward when orthographic).</summary>
 		public Ray ViewportPointToRay(Vector3 position)
