@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
 		public static int frameCount { get { return frames; } }
 		public static float realtimeSinceStartup { get { return realtime; } }
-		public static float timeSinceLevelLoad { get { return timeValue; } }
 
 		internal static void BeginFrame(float dt)
 		{
@@ -53,17 +52,14 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt
+		None = 0,
+		RightArrow = 275, LeftArrow,
+		LeftShift = 304, LeftControl = 306, LeftAlt = 308
 	}
 
 	public static class Input
@@ -76,7 +72,7 @@ namespace UnityEngine
 		static Touch[] current = new Touch[0];
 		static Vector3 mouse;
 		static readonly bool[] buttons = new bool[3], buttonsDown = new bool[3], buttonsUp = new bool[3];
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 
 		internal static void BeginFrame()
 		{
@@ -88,9 +84,8 @@ namespace UnityEngine
 				buttonsUp[i] = !nextButtons[i] && buttons[i];
 				buttons[i] = nextButtons[i];
 			}
-			keysDown.Clear(); keysUp.Clear();
+			keysDown.Clear();
 			foreach (KeyCode k in nextKeys) if (!keys.Contains(k)) keysDown.Add(k);
-			foreach (KeyCode k in keys) if (!nextKeys.Contains(k)) keysUp.Add(k);
 			keys.Clear(); keys.UnionWith(nextKeys);
 		}
 
@@ -99,33 +94,27 @@ namespace UnityEngine
 			nextTouches = current = new Touch[0];
 			nextMouse = mouse = Vector3.zero;
 			for (int i = 0; i < 3; i++) nextButtons[i] = buttons[i] = buttonsDown[i] = buttonsUp[i] = false;
-			nextKeys.Clear(); keys.Clear(); keysDown.Clear(); keysUp.Clear();
+			nextKeys.Clear(); keys.Clear(); keysDown.Clear();
 			axes.Clear();
 		}
 
 		public static Touch[] touches { get { return current.ToArray(); } }
 		public static int touchCount { get { return current.Length; } }
-		public static Touch GetTouch(int index) { return current[index]; }
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetMouseButton(int button) { return buttons[button]; }
 		public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return buttonsUp[button]; }
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static bool multiTouchEnabled { get; set; } = true;
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
 	public static class Application
@@ -139,7 +128,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return loadedLevelIndex < Host.Scenes.Length ? Host.Scenes[loadedLevelIndex] : ""; } }
 		public static int levelCount { get { return Host.Scenes.Length; } }
 		public static string persistentDataPath { get { Directory.CreateDirectory(Host.DataPath); return Path.GetFullPath(Host.DataPath); } }
-		public static int targetFrameRate { get; set; } = -1;
 
 		public static void LoadLevel(int index) { Host.RequestLoad(index); }
 		public static void LoadLevel(string name) { Host.RequestLoad(Array.IndexOf(Host.Scenes, name)); }
@@ -152,14 +140,11 @@ namespace UnityEngine
 		}
 		public static AsyncOperation LoadLevelAsync(string name) { return LoadLevelAsync(Array.IndexOf(Host.Scenes, name)); }
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
-		public static void Quit() { Host.Quit(); }
 	}
 
 	public class UnityException : Exception
 	{
 		public UnityException() { }
-		public UnityException(string message) : base(message) { }
-		public UnityException(string message, Exception inner) : base(message, inner) { }
 	}
 
 	public static class Debug
@@ -171,14 +156,6 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception e) { Write("Error: ", e); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 
 		static void Write(string prefix, object message)
 		{
@@ -192,7 +169,6 @@ namespace UnityEngine
 	{
 		public static int width = 1024;
 		public static int height = 768;
-		public static float dpi { get { return 132f; } }
 	}
 
 	/// <summary>Player preferences, kept in a file under Application.persistentDataPath.</summary>
@@ -246,22 +222,14 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public static class Resources
 	{
 		public static Object Load(string path) { return Host.resources.TryGetValue(path, out Object o) ? o : null; }
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Object o = Load(path);
-			return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 	}
 
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public enum FogMode { ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{
@@ -283,7 +251,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		internal static int warmups;
-		public static Shader Find(string name) { return new Shader { name = name }; }
 		public static void WarmupAllShaders() { warmups++; }
 	}
 
@@ -335,8 +302,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 }
