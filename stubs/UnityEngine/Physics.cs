@@ -117,7 +117,6 @@ namespace UnityEngine
 		public Vector3 angularVelocity { get { return angular; } set { angular = value; WakeUp(); } }
 		public bool isKinematic { get { return kinematic; } set { kinematic = value; WakeUp(); } }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
@@ -145,10 +144,8 @@ namespace UnityEngine
 			}
 			WakeUp();
 		}
-		public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
 		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
 
-		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
 		public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
 		{
 			AddForce(force, mode);
@@ -221,7 +218,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
 		public ContactPoint[] contacts { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
 		public Vector3 impactForceSum { get; internal set; }
@@ -234,7 +230,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public static class Physics
