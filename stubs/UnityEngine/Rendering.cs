@@ -79,21 +79,11 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 	}
 
-	public sealed class Mesh : Object
-	{
-		public Bounds bounds { get; set; }
-	}
+	public sealed class Mesh : Object { }
 
-	public class Texture : Object
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-	}
+	public class Texture : Object { }
 
-	public sealed class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public sealed class Texture2D : Texture { }
 
 	/// <summary>Properties by name, as the shader would hold them; a property exists once it has a value.</summary>
 	public class Material : Object
@@ -110,7 +100,6 @@ namespace UnityEngine
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		/// <summary>The shader's queue (Geometry, 2000) unless set.</summary>
 		public int renderQueue { get { return queue >= 0 ? queue : 2000; } set { queue = value; } }
 
@@ -134,8 +123,6 @@ namespace UnityEngine
 	public sealed class GUITexture : Behaviour
 	{
 		public Rect pixelInset;
-		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Texture texture;
 	}
 
 	public struct Particle
@@ -151,7 +138,7 @@ namespace UnityEngine
 		static System.Random rng = new System.Random(1);
 		public bool enabled = true;
 		public float minEmission = 50f, maxEmission = 50f, minEnergy = 3f, maxEnergy = 3f, minSize = 0.1f, maxSize = 0.1f;
-		public Vector3 localVelocity, rndVelocity, worldVelocity;
+		public Vector3 localVelocity, rndVelocity;
 		bool emitting = true;
 		[NonSerialized] readonly List<Particle> deaths = new List<Particle>();
 		[NonSerialized] float lastTime = Time.time, owed;
@@ -173,7 +160,6 @@ namespace UnityEngine
 			CatchUp();
 			deaths.Add(new Particle { position = pos, velocity = velocity, death = Time.time + energy });
 		}
-		public void ClearParticles() { CatchUp(); deaths.Clear(); }
 
 		static float Range(float a, float b) { return a + (float)rng.NextDouble() * (b - a); }
 
