@@ -42,41 +42,7 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = m.m11 = m.m22 = m.m33 = 1f;
-                return m;
-            }
-        }
-
         public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-        public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-
-        public void SetColumn(int i, Vector4 v)
-        {
-            this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w;
-        }
-
-        public void SetRow(int i, Vector4 v)
-        {
-            this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w;
-        }
-
-        public Vector3 MultiplyPoint(Vector3 v)
-        {
-            Vector3 r;
-            r.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-            r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-            r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-            float w = 1f / (m30 * v.x + m31 * v.y + m32 * v.z + m33);
-            r.x *= w; r.y *= w; r.z *= w;
-            return r;
-        }
 
         public Vector3 MultiplyPoint3x4(Vector3 v)
         {
@@ -112,21 +78,6 @@ namespace UnityEngine
                 lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
         }
 
-        public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-        {
-            return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-                && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-        }
-
-        public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
-
-        public static Matrix4x4 Scale(Vector3 v)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
-            return m;
-        }
-
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
@@ -141,17 +92,7 @@ namespace UnityEngine
             return m;
         }
 
-        public Matrix4x4 transpose { get { return Transpose(this); } }
         public Matrix4x4 inverse { get { return Inverse(this); } }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m)
-        {
-            Matrix4x4 r = new Matrix4x4();
-            for (int row = 0; row < 4; row++)
-                for (int col = 0; col < 4; col++)
-                    r[row, col] = m[col, row];
-            return r;
-        }
 
         // General inverse by cofactors; a singular matrix gives Matrix4x4.zero.
         public static Matrix4x4 Inverse(Matrix4x4 mat)
@@ -181,31 +122,6 @@ namespace UnityEngine
             det = 1.0 / det;
             for (int i = 0; i < 16; i++) r[i] = (float)(inv[i] * det);
             return r;
-        }
-
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float cotangent = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            float deltaZ = zNear - zFar;
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = cotangent / aspect;
-            m.m11 = cotangent;
-            m.m22 = (zFar + zNear) / deltaZ;
-            m.m23 = 2f * zNear * zFar / deltaZ;
-            m.m32 = -1f;
-            return m;
-        }
-
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = 2f / (right - left);
-            m.m11 = 2f / (top - bottom);
-            m.m22 = -2f / (zFar - zNear);
-            m.m03 = -(right + left) / (right - left);
-            m.m13 = -(top + bottom) / (top - bottom);
-            m.m23 = -(zFar + zNear) / (zFar - zNear);
-            return m;
         }
 
         public override bool Equals(object other)
