@@ -12,7 +12,6 @@ namespace UnityEngine
         public float z;
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public float this[int index]
         {
@@ -42,10 +41,8 @@ namespace UnityEngine
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
@@ -67,7 +64,6 @@ namespace UnityEngine
             else this = zero;
         }
 
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
         public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
@@ -83,27 +79,6 @@ namespace UnityEngine
         {
             t = Mathf.Clamp01(t);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 diff = target - current;
-            float sqDist = diff.sqrMagnitude;
-            if (sqDist == 0f || (maxDistanceDelta >= 0f && sqDist <= maxDistanceDelta * maxDistanceDelta)) return target;
-            float dist = (float)Math.Sqrt(sqDist);
-            return current + diff / dist * maxDistanceDelta;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * Dot(vector, onNormal) / sqrMag;
-        }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
         }
 
         public static float Angle(Vector3 from, Vector3 to)
@@ -135,11 +110,6 @@ namespace UnityEngine
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
         }
 
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             smoothTime = Mathf.Max(0.0001f, smoothTime);
@@ -158,70 +128,6 @@ namespace UnityEngine
                 currentVelocity = (output - originalTo) / deltaTime;
             }
             return output;
-        }
-
-        // Rotates the unit vector v about the unit axis by angle radians (Rodrigues).
-        static Vector3 RotateAxis(Vector3 v, Vector3 axis, float angle)
-        {
-            float c = (float)Math.Cos(angle), s = (float)Math.Sin(angle);
-            return v * c + Cross(axis, v) * s + axis * (Dot(axis, v) * (1f - c));
-        }
-
-        internal static Vector3 OrthoNormalVectorFast(Vector3 n)
-        {
-            if (Math.Abs(n.z) > 0.70710678f)
-            {
-                float k = 1f / (float)Math.Sqrt(n.y * n.y + n.z * n.z);
-                return new Vector3(0f, -n.z * k, n.y * k);
-            }
-            else
-            {
-                float k = 1f / (float)Math.Sqrt(n.x * n.x + n.y * n.y);
-                return new Vector3(-n.y * k, n.x * k, 0f);
-            }
-        }
-
-        static float ClampedMove(float lhs, float rhs, float clampedDelta)
-        {
-            float delta = rhs - lhs;
-            if (delta > 0f) return lhs + Math.Min(delta, clampedDelta);
-            return lhs - Math.Min(-delta, clampedDelta);
-        }
-
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float lhsMag = current.magnitude;
-            float rhsMag = target.magnitude;
-            if (lhsMag > kEpsilon && rhsMag > kEpsilon)
-            {
-                Vector3 lhsNorm = current / lhsMag;
-                Vector3 rhsNorm = target / rhsMag;
-                float dot = Dot(lhsNorm, rhsNorm);
-                if (dot > 1f - kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-                Vector3 rotated;
-                if (dot < -1f + kEpsilon)
-                    rotated = RotateAxis(lhsNorm, OrthoNormalVectorFast(lhsNorm), maxRadiansDelta);
-                else
-                    rotated = RotateAxis(lhsNorm, Cross(lhsNorm, rhsNorm).normalized, Math.Min(maxRadiansDelta, (float)Math.Acos(dot)));
-                return rotated * ClampedMove(lhsMag, rhsMag, maxMagnitudeDelta);
-            }
-            return MoveTowards(current, target, maxMagnitudeDelta);
-        }
-
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float lhsMag = a.magnitude;
-            float rhsMag = b.magnitude;
-            if (lhsMag < kEpsilon || rhsMag < kEpsilon) return Lerp(a, b, t);
-            float lerpedMagnitude = lhsMag + (rhsMag - lhsMag) * t;
-            float dot = Dot(a, b) / (lhsMag * rhsMag);
-            if (dot > 1f - kEpsilon) return Lerp(a, b, t);
-            Vector3 lhsNorm = a / lhsMag;
-            if (dot < -1f + kEpsilon)
-                return RotateAxis(lhsNorm, OrthoNormalVectorFast(lhsNorm), (float)Math.PI * t) * lerpedMagnitude;
-            Vector3 axis = Cross(a, b).normalized;
-            return RotateAxis(lhsNorm, axis, (float)Math.Acos(dot) * t) * lerpedMagnitude;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
