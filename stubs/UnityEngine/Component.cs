@@ -233,12 +233,10 @@ namespace UnityEngine
 		float waitUntil = -1f;
 		Coroutine waitFor;
 		AsyncOperation waitLoad;
-		internal IEnumerator Root { get; }
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			this.owner = owner;
-			Root = routine;
 			stack.Push(routine);
 			this.methodName = methodName;
 		}

@@ -229,21 +229,16 @@ namespace UnityEngine
 		public static Object Load(string path) { return Host.resources.TryGetValue(path, out Object o) ? o : null; }
 	}
 
-	public enum FogMode { ExponentialSquared = 3 }
-
 	public static class RenderSettings
 	{
-		public static bool fog;
-		public static FogMode fogMode;
 		public static Color fogColor;
-		public static float fogDensity;
 		public static float fogStartDistance;
 		public static float fogEndDistance;
 		public static Color ambientLight;
 
 		internal static void ResetAll()
 		{
-			fog = false; fogMode = FogMode.ExponentialSquared; fogColor = new Color(0.5f, 0.5f, 0.5f, 1f); fogDensity = 0.01f;
+			fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 			fogStartDistance = 0f; fogEndDistance = 300f; ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 		}
 	}
@@ -302,7 +297,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+		public RequireComponent(Type requiredComponent) { }
 	}
 }

@@ -208,9 +208,6 @@ namespace UnityEngine
 	public struct ContactPoint
 	{
 		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public class Collision
@@ -324,7 +321,7 @@ namespace UnityEngine
 					Vector3 normalA = Vector3.zero;
 					normalA[axis] = ba.center[axis] >= bb.center[axis] ? 1f : -1f;
 					Vector3 point = (Vector3.Max(ba.min, bb.min) + Vector3.Min(ba.max, bb.max)) * 0.5f;
-					Collision ca = Hit(a, b, ra, rb, point, normalA), cb = Hit(b, a, rb, ra, point, -normalA);
+					Collision ca = Hit(b, ra, rb, point), cb = Hit(a, rb, ra, point);
 					if (overlap[axis] > 0f)
 					{
 						Rigidbody pushed = null;
@@ -349,7 +346,7 @@ namespace UnityEngine
 			Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 			ra?.WakeUp(); rb?.WakeUp();
 			if (trigger) return () => { Send(a, "OnTriggerExit", b); Send(b, "OnTriggerExit", a); };
-			Collision ca = Hit(a, b, ra, rb, Vector3.zero, Vector3.zero), cb = Hit(b, a, rb, ra, Vector3.zero, Vector3.zero);
+			Collision ca = Hit(b, ra, rb, Vector3.zero), cb = Hit(a, rb, ra, Vector3.zero);
 			ca.contacts = cb.contacts = new ContactPoint[0];
 			return () => { Send(a, "OnCollisionExit", ca); Send(b, "OnCollisionExit", cb); };
 		}
@@ -360,8 +357,8 @@ namespace UnityEngine
 			body.StopAlong(axis, -delta[axis]);
 		}
 
-		// What the receiver (own collider a, body ra) learns of the other side.
-		static Collision Hit(Collider a, Collider b, Rigidbody ra, Rigidbody rb, Vector3 point, Vector3 normal)
+		// What the receiver (own body ra) learns of the other side.
+		static Collision Hit(Collider b, Rigidbody ra, Rigidbody rb, Vector3 point)
 		{
 			Vector3 rel = (rb == null ? Vector3.zero : rb.ContactVelocity) - (ra == null ? Vector3.zero : ra.ContactVelocity);
 			Rigidbody moving = ra != null && !ra.isKinematic ? ra : rb;
@@ -370,7 +367,7 @@ namespace UnityEngine
 				collider = b,
 				relativeVelocity = rel,
 				impactForceSum = rel * (moving == null ? 0f : moving.mass),
-				contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = a, otherCollider = b } }
+				contacts = new[] { new ContactPoint { point = point } }
 			};
 		}
 

@@ -1,7 +1,6 @@
 // Engine stand-in: Renderer, MeshRenderer, SkinnedMeshRenderer, Mesh, Material, Texture, Texture2D, TextMesh, GUITexture ParticleEmitter and Particle (headless replacements for Unity's: nothing is drawn, the data is kept).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -127,8 +126,7 @@ namespace UnityEngine
 
 	public struct Particle
 	{
-		public Vector3 position, velocity;
-		public float energy;
+		public Vector3 velocity;
 		internal float death;
 	}
 
@@ -147,18 +145,18 @@ namespace UnityEngine
 
 		public bool emit { get { return emitting; } set { CatchUp(); emitting = value; } }
 		public int particleCount { get { CatchUp(); return deaths.Count; } }
-		public Particle[] particles { get { CatchUp(); return deaths.Select(p => { p.energy = p.death - Time.time; return p; }).ToArray(); } }
+		public Particle[] particles { get { CatchUp(); return deaths.ToArray(); } }
 
 		public void Emit() { Emit(Mathf.RoundToInt(Range(minEmission, maxEmission))); }
 		public void Emit(int count)
 		{
 			CatchUp();
-			for (int i = 0; i < count; i++) deaths.Add(new Particle { position = transform.position, death = Time.time + Range(minEnergy, maxEnergy) });
+			for (int i = 0; i < count; i++) deaths.Add(new Particle { death = Time.time + Range(minEnergy, maxEnergy) });
 		}
 		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
 		{
 			CatchUp();
-			deaths.Add(new Particle { position = pos, velocity = velocity, death = Time.time + energy });
+			deaths.Add(new Particle { velocity = velocity, death = Time.time + energy });
 		}
 
 		static float Range(float a, float b) { return a + (float)rng.NextDouble() * (b - a); }
@@ -173,7 +171,7 @@ namespace UnityEngine
 				owed += Range(minEmission, maxEmission) * span;
 				int n = (int)owed;
 				owed -= n;
-				for (int i = 1; i <= n; i++) deaths.Add(new Particle { position = transform.position, death = lastTime + span * i / n + Range(minEnergy, maxEnergy) });
+				for (int i = 1; i <= n; i++) deaths.Add(new Particle { death = lastTime + span * i / n + Range(minEnergy, maxEnergy) });
 			}
 			lastTime = now;
 			deaths.RemoveAll(d => d.death <= now);
