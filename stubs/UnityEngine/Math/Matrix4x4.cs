@@ -94,7 +94,7 @@ namespace UnityEngine
 
         public Matrix4x4 inverse { get { return Inverse(this); } }
 
-        // General inverse by cofactors; a singular matrix gives Matrix4x4.zero.
+        // General inverse by cofactors; a singular matrix gives an all-zero matrix.
         public static Matrix4x4 Inverse(Matrix4x4 mat)
         {
             double[] m = new double[16];
