@@ -7,27 +7,16 @@ public class J14_WebLinksTests : GameTest
 	[Fact]
 	public void J14_WebLinks_TappedButtonsOpenTheirPagesInOrder()
 	{
-		var ui = Inactive("UIManagers", null, "UIManager");
-		ui.AddComponent<UIElementManager>();
-		var links = ui.AddComponent<LaunchWebPages>();
-		ui.active = true;
-		var cam = Inactive("UICamera");
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		var camera = cam.AddComponent<Camera>();
-		camera.cullingMask = 1 << LayerMask.NameToLayer("UI");
-		camera.depth = 1;
-		cam.active = true;
+		var links = J05_TouchUITests.UIScene().AddComponent<LaunchWebPages>();
+		var camera = Camera.allCameras[0];
 
 		// Three buttons side by side, each with a listener on the link launcher.
 		string[] methods = { "LaunchFacebookPage", "LaunchTwitterFeed", "LaunchAppStorePage" };
 		for (int i = 0; i < methods.Length; i++)
 		{
-			var go = Inactive(methods[i]);
-			go.layer = LayerMask.NameToLayer("UI");
+			var go = J05_TouchUITests.Element(methods[i], 0f, 2f);
 			go.transform.position = new Vector3(-3f + 3f * i, 0f, 0f);
-			go.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.1f);
-			go.AddComponent<UIElement>();
-			go.AddComponent<UIButton>().onTappedEvent.listeners = new[] { new Invoker.Listener { target = links, methodName = methods[i] } };
+			go.AddComponent<UIButton>().onTappedEvent.listeners = new[] { J05_TouchUITests.Listen(links, methods[i]) };
 			go.active = true;
 		}
 		Host.Frame();
