@@ -83,7 +83,7 @@ namespace UnityEngine
 			{
 				awoken = true;
 				Messages.Call(this, "Awake");
-				if (destroyed || destroyPending && !go.activeInHierarchy) return;
+				if (destroyed) return;
 			}
 			if (enabledFlag && go.activeInHierarchy) Messages.Call(this, "OnEnable");
 		}

@@ -183,11 +183,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (values != null && loadedFrom == FilePath) return values;
+				if (values != null && loadedFrom == Host.DataPath) return values;
 				values = new Dictionary<string, object>();
-				loadedFrom = FilePath;
-				if (!File.Exists(loadedFrom)) return values;
-				foreach (string line in File.ReadAllLines(loadedFrom))
+				loadedFrom = Host.DataPath;
+				if (!File.Exists(FilePath)) return values;
+				foreach (string line in File.ReadAllLines(FilePath))
 				{
 					string[] p = line.Split('\t');
 					if (p.Length < 3) continue;

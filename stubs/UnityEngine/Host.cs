@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -115,20 +114,20 @@ namespace UnityEngine
 			{
 				Time.fixedTimeValue += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
-				foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) CallCached(b, "FixedUpdate");
+				foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) Messages.Call(b, "FixedUpdate");
 				Physics.Step(Time.fixedDeltaTime);
 				Time.inFixedStep = false;
 			}
 			Input.BeginFrame();
 			RunStarts();
-			foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) CallCached(b, "Update");
+			foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) Messages.Call(b, "Update");
 			RunInvokes();
 			foreach (MonoBehaviour b in Behaviours())
 				foreach (Coroutine co in b.coroutines.ToArray())
 					if (!co.finished && co.lastStepFrame != Time.frameCount && !co.Waiting && b.go.activeInHierarchy) co.Step();
 			Animation.AdvanceAll(Time.deltaTime);
 			AudioSource.AdvanceAll(Time.deltaTime);
-			foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) CallCached(b, "LateUpdate");
+			foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) Messages.Call(b, "LateUpdate");
 			Renderer.UpdateVisibility();
 			EndOfFrame();
 		}
@@ -137,12 +136,6 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in Behaviours())
 				if (Runs(b) && !b.started) { b.started = true; Messages.Call(b, "Start"); }
-		}
-
-		static void CallCached(MonoBehaviour b, string name)
-		{
-			MethodInfo[] ms = Messages.Candidates(b.GetType(), name);
-			if (ms.Length > 0) Messages.Call(b, name);
 		}
 
 		static void RunInvokes()

@@ -65,9 +65,9 @@ namespace UnityEngine
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
 			if (srcGo == null) return CloneAsset(original);
-			GameObject clone = Cloner.CloneHierarchy(srcGo, position, rotation);
-			if (original is Component c) return Cloner.lastMap[c];
-			return clone;
+			Dictionary<Object, Object> map;
+			GameObject clone = Cloner.CloneHierarchy(srcGo, position, rotation, out map);
+			return original is Component ? map[original] : clone;
 		}
 
 		static Object CloneAsset(Object original)
@@ -100,11 +100,9 @@ namespace UnityEngine
 	/// <summary>Copies a GameObject hierarchy the way Instantiate does: serialized fields copied, inner references remapped.</summary>
 	internal static class Cloner
 	{
-		internal static Dictionary<Object, Object> lastMap;
-
-		internal static GameObject CloneHierarchy(GameObject src, Vector3? position, Quaternion? rotation)
+		internal static GameObject CloneHierarchy(GameObject src, Vector3? position, Quaternion? rotation, out Dictionary<Object, Object> map)
 		{
-			var map = new Dictionary<Object, Object>();
+			map = new Dictionary<Object, Object>();
 			var pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CreateShells(src, null, map, pairs);
 			root.name = src.name + "(Clone)";
@@ -113,7 +111,6 @@ namespace UnityEngine
 			root.transform.SetParentRaw(null);
 			if (position.HasValue) root.transform.position = position.Value; else root.transform.localPosition = src.transform.position;
 			if (rotation.HasValue) root.transform.rotation = rotation.Value; else root.transform.localRotation = src.transform.rotation;
-			lastMap = map;
 			root.activeSelfFlag = false;
 			if (src.activeSelfFlag) root.SetActive(true);
 			return root;

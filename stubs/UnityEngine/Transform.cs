@@ -46,16 +46,8 @@ namespace UnityEngine
 				localScl = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
 			bool isActive = gameObject.activeInHierarchy;
-			if (wasActive && !isActive) { gameObject.activeSelfFlag = true; DeactivateUnder(); }
+			if (wasActive && !isActive) gameObject.Deactivated();
 			else if (!wasActive && isActive) gameObject.Activated();
-		}
-
-		void DeactivateUnder()
-		{
-			// The new parent is inactive: the subtree stops as if it were deactivated.
-			bool own = gameObject.activeSelfFlag;
-			gameObject.Deactivated();
-			gameObject.activeSelfFlag = own;
 		}
 
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
