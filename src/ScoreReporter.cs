@@ -213,6 +213,8 @@ public class ScoreReporter : MonoBehaviour {
 			Debug.Log( "LoadScoreReports try load file " + scoreFileName );
 			Debug.Log( "LoadScoreReports try load file " + leaderboardFileName );
 		}
+		// Remeber the identifier so we do not attempt to reload the same file in the same session
+		loadedPlayerIdentifier = currentPlayerIdentifier;
 		// Load pending score reports stored from a previous session
  		if( EasySave.fileCRCValid( scoreFileName ) && EasySave.fileCRCValid( leaderboardFileName ) ){
 			long[] scores = EasySave.loadLongArray( scoreFileName );
@@ -229,9 +231,6 @@ public class ScoreReporter : MonoBehaviour {
 			if( debugScoreReporting ){
 				Debug.Log( "ScoreReporter successfully loaded " + scores.Length.ToString() + " score reports." );
 			}
-			// Remeber the identifier so we do not attempt to reload the same file in the same session
-			loadedPlayerIdentifier = currentPlayerIdentifier;
-			
 			if( debugScoreReporting ){
 				Debug.Log( "ScoreReporter successfully loaded file " + scoreFileName );
 				Debug.Log( "ScoreReporter successfully loaded file " + leaderboardFileName );

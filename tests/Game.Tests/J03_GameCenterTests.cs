@@ -63,11 +63,6 @@ public class J03_GameCenterTests : GameTest
 	[Fact]
 	public void J03_GameCenter_FailedReportIsSavedOnFocusLossAndSentNextSession()
 	{
-		// The player's report files from an earlier session (empty), so this session keeps its reports.
-		string player = new MD5.MD5 { Value = "player" }.FingerPrint;
-		EasySave.crcCheckOn = true;
-		EasySave.save(new long[0], player + "ScoreReportScores.file", EasySave.Mode.Overwrite);
-		EasySave.save(new string[0], player + "ScoreReportLIDs.file", EasySave.Mode.Overwrite);
 		GameCenterBinding.SignInForTest("player");
 		GameCenterBinding.FailReportsForTest(true);
 		var manager = Root();
