@@ -3,7 +3,8 @@ using System.Reflection;
 
 /*
  * A list of listeners set up in the scene: each is a target object (a GameObject or one of its
- * components) and the name of a method on it. Firing calls every listener's method in order.
+ * components), the name of a method on it and an int for a method that takes one. Firing calls
+ * every listener's method in order.
  */
 [System.Serializable]
 public class Invoker
@@ -13,6 +14,8 @@ public class Invoker
 	{
 		public Object target;
 		public string methodName;
+		// Handed to a method of that name taking one int, when none takes no parameters.
+		public int intArgument;
 		private MethodInfo[] methods;
 
 		/// <summary>
@@ -40,6 +43,10 @@ public class Invoker
 			if (parameters == null)
 			{
 				parameters = new object[0];
+			}
+			if (parameters.Length == 0 && !System.Array.Exists(methods, m => m.GetParameters().Length == 0))
+			{
+				parameters = new object[] { intArgument };
 			}
 			for (int i = 0; i < methods.Length; i++)
 			{

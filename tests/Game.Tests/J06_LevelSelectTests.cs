@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +71,7 @@ public class J06_LevelSelectTests : GameTest
 
 		var managers = Inactive("UIManagers", null, "UIManager");
 		managers.AddComponent<UIElementManager>();
+		var chapterButtons = new UIButton[2];
 		var menus = managers.AddComponent<UIMenuManager>();
 		var transition = managers.AddComponent<EndScreenSceneTransition>();
 		transition.menuManager = menus;
@@ -85,6 +87,7 @@ public class J06_LevelSelectTests : GameTest
 			counter.chapterNumber = c;
 			counter.chapterName = Text("Name", chapter.transform);
 			counter.medalCounter = Text("Medals", chapter.transform);
+			chapterButtons[c] = chapter.AddComponent<UIButton>();
 		}
 		var select = Part("LevelSelect", managers.transform).AddComponent<LevelSelectButtons>();
 		select.levelButtonParent = Part("Buttons", select.transform).transform;
@@ -93,17 +96,24 @@ public class J06_LevelSelectTests : GameTest
 		select.LevelButtonPrefab = LevelButtonPrefab(ui);
 		select.levelButtonSpacing = new Vector3(0f, -2f, 0f);
 		select.gameObject.AddComponent<LevelDataLoadedListener>();
+		// Each chapter button shows its chapter's levels.
+		for (int c = 0; c < 2; c++)
+		{
+			var listener = Listen(select, "DisplayLevelsFromChapter");
+			listener.intArgument = c;
+			chapterButtons[c].onTappedEvent.listeners = new[] { listener };
+		}
 		managers.active = true;
 	}
 
 	static Transform Button(int i) { return GameObject.Find("Buttons").transform.GetChild(i); }
 
-	static void Tap(float y)
+	static void Tap(float y, float x = 512f)
 	{
 		foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended })
 		{
 			var touch = new Touch();
-			touch.position = new Vector2(512f, y);
+			touch.position = new Vector2(x, y);
 			touch.phase = phase;
 			Host.SetTouches(touch);
 			Host.Frame();
@@ -132,6 +142,27 @@ public class J06_LevelSelectTests : GameTest
 		Assert.Equal(2, System.Array.FindAll(Button(0).GetComponent<MedalDisplay>().medalRenderers, r => r.enabled).Length);
 		Assert.Empty(System.Array.FindAll(Button(1).GetComponent<MedalDisplay>().medalRenderers, r => r.enabled));
 		Assert.Equal(4, Button(2).GetComponentInChildren<LevelLauncher>().levelIndex);
+		Assert.Equal(UIElement.UIElementState.Disabled, Button(2).GetComponentInChildren<UIElement>().State);
+
+		// The locked chapter's button changes nothing; unlocked and shown again, it lists its levels,
+		// and the first chapter's button lists the first chapter's again.
+		float chapterY = 384f + 3f / Mathf.Tan(30f * Mathf.Deg2Rad) / 10f * 384f;
+		float chapterX = 6f / (Mathf.Tan(30f * Mathf.Deg2Rad) * 10f * 1024f / 768f) * 512f;
+		Tap(chapterY, 512f + chapterX);
+		Assert.Equal("Jungle1", Button(0).GetComponentInChildren<TextMesh>().text);
+		GameObject.FindWithTag("SceneTransferData").GetComponent<PersistantLevelDataManager>().UnlockLevel(4);
+		var chapter1 = GameObject.Find("Chapter1");
+		chapter1.active = false;
+		chapter1.active = true;
+		Host.Frame();
+		Tap(chapterY, 512f + chapterX);
+		Assert.Equal(new[] { "Desert1", "Desert2", "Desert3" }, new[] { 0, 1, 2 }.Select(i => Button(i).GetComponentInChildren<TextMesh>().text));
+		Assert.Equal(7, Button(2).GetComponentInChildren<LevelLauncher>().levelIndex);
+		Assert.Equal(UIElement.UIElementState.Normal, Button(0).GetComponentInChildren<UIElement>().State);
+		Assert.Equal(UIElement.UIElementState.Disabled, Button(1).GetComponentInChildren<UIElement>().State);
+		Tap(chapterY, 512f - chapterX);
+		Assert.Equal("Jungle2", Button(1).GetComponentInChildren<TextMesh>().text);
+		Assert.Equal(UIElement.UIElementState.Normal, Button(1).GetComponentInChildren<UIElement>().State);
 		Assert.Equal(UIElement.UIElementState.Disabled, Button(2).GetComponentInChildren<UIElement>().State);
 
 		// The locked third level ignores a tap; the unlocked second one loads.
