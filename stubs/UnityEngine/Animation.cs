@@ -289,9 +289,7 @@ namespace UnityEngine
 			AnimationState s = Find(animation);
 			if (s == null) return false;
 			StopOthers(s, mode);
-			bool was = s.enabled;
 			s.enabled = true;
-			if (!was) s.time = 0f;
 			s.weight = s.targetWeight = 1f; s.fadeSpeed = 0f; s.stopWhenFaded = false;
 			return true;
 		}
@@ -305,7 +303,7 @@ namespace UnityEngine
 			if (fadeLength <= 0f) { Play(animation, mode); return; }
 			foreach (AnimationState o in states)
 				if (o != s && o.enabled && (mode == PlayMode.StopAll || o.layer == s.layer)) Fade(o, 0f, fadeLength, true);
-			if (!s.enabled) { s.enabled = true; s.time = 0f; s.weight = 0f; }
+			if (!s.enabled) { s.enabled = true; s.weight = 0f; }
 			Fade(s, 1f, fadeLength, false);
 		}
 
@@ -315,7 +313,7 @@ namespace UnityEngine
 		{
 			AnimationState s = Find(animation);
 			if (s == null) return;
-			if (!s.enabled) { s.enabled = true; s.time = 0f; s.weight = 0f; }
+			if (!s.enabled) { s.enabled = true; s.weight = 0f; }
 			if (fadeLength <= 0f) { s.weight = s.targetWeight = targetWeight; s.fadeSpeed = 0f; }
 			else Fade(s, targetWeight, fadeLength, false);
 		}

@@ -27,6 +27,8 @@ public class J31_DayNightTests : GameTest
 		cycle.defaultLightingAnimation = clip;
 		cycle.searchObjects = new[] { scenery };
 		cycle.clycleLength = index == 2 ? 10f : 60f;
+		// A menu's lighting starts a tenth of the way through the cycle.
+		if (index < 2) cycle.normalisedStartTime = 0.1f;
 		rig.active = true;
 	}
 
@@ -64,7 +66,9 @@ public class J31_DayNightTests : GameTest
 		Application.LoadLevel(1);
 		Host.Frame();
 		Host.Run(2f);
-		Assert.Equal(100f, RenderSettings.fogEndDistance);
-		Assert.Equal(0f, ground.GetFloat("_LightTime"));
+		Assert.Equal(120f, RenderSettings.fogEndDistance, 3);
+		Assert.Equal(0.9f, RenderSettings.fogColor.b, 3);
+		Assert.Equal(0.1f, RenderSettings.ambientLight.g, 3);
+		Assert.Equal(0.1f, ground.GetFloat("_LightTime"), 3);
 	}
 }
