@@ -75,7 +75,7 @@ public class UIButton : MonoBehaviour {
 		
 			// Make sure the invokers have been initilaised
 		onTappedEvent.InitialiseInvokers();
-		// onCanceledEvent is not initialised here, unlike the other invokers.
+		onCanceledEvent.InitialiseInvokers();
 		onDownEvent.InitialiseInvokers();
 		onUpEvent.InitialiseInvokers();
 		onStationaryEvent.InitialiseInvokers();

@@ -130,7 +130,7 @@ public class UIDragScroll : MonoBehaviour {
 		else if(inerita) {
 			// Example: friction 0.1 keeps 90% of the velocity each frame; after 10 frames about
 			// 35% remains.
-			travel = velocity * Time.fixedDeltaTime;
+			travel = velocity * DeltaRealtime.deltaRealtime;
 			Vector3 lastVel = velocity;
 			velocity = velocity -(velocity * friction);
 			// Stops the slide once friction would reverse or zero the direction, e.g. if friction
@@ -203,6 +203,8 @@ public class UIDragScroll : MonoBehaviour {
 		}
 		lastInput = inputData;
 		scrollCam = inputData.cam;
+		// A new press starts with no drag travel or velocity, so releasing it without moving does not fling.
+		localTravel = lastVelocity = Vector3.zero;
 	}
 	
 	private void OnInputStationary(UIElementInputData inputData) {

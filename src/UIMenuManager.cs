@@ -438,6 +438,11 @@ public class UIMenuManager : MonoBehaviour {
 			{
 				menuStack.Peek().Deactivate();
 			}
+			if (menuBackground != null)
+			{
+				menuBackground.Deactivate();
+				menuBackground = null;
+			}
 			
 			menuStack.Clear();
 		}

@@ -129,6 +129,9 @@ public class J04_MenusTests : GameTest
 		manager.ShowMenu(pause, UIMenuManager.StackOptions.Push);
 		manager.ClearMenuStack();
 		Assert.False(Shown(pause));
+		manager.ShowMenu(options, UIMenuManager.StackOptions.Push);
+		manager.ClearMenuStack();
+		Assert.False(Shown(options) || Shown(back));
 	}
 
 	[Fact]

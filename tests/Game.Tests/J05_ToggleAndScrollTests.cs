@@ -55,4 +55,24 @@ public class J05_ToggleAndScrollTests : GameTest
 		Drag(734f, 84f);
 		Assert.Equal(0f, go.transform.position.y, 3);
 	}
+
+	[Fact]
+	public void J05_TouchUI_DragSlidesOnAndALaterTapDoesNotFling()
+	{
+		UIScene();
+		var go = Element("List", 0f, 60f);
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<UIDragScroll>().upperScrollLimit = new Vector3(0f, 40f, 0f);
+		go.active = true;
+		Host.Frame();
+		Drag(384f, 434f, 0f);
+		Host.SetTouches();
+		Host.Run(4f, 1f / 30f);
+		float y = go.transform.position.y;
+		Assert.InRange(y, 1f, 39f);
+		Tap();
+		Host.SetTouches();
+		Host.Run(1f, 1f / 30f);
+		Assert.Equal(y, go.transform.position.y, 3);
+	}
 }
