@@ -132,8 +132,7 @@ public class BallisticShellParameters
 			ObjectPoolManager.DestroyPooled(shellInstance);
 		if(trajectoryLineInstance != null)
 			ObjectPoolManager.DestroyPooled(trajectoryLineInstance);
-		// trajectoryLineInstance is not cleared, so a second call would try to return the same
-		// line to the pool again.
 		shellInstance = null;
+		trajectoryLineInstance = null;
 	}
 }

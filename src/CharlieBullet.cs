@@ -257,6 +257,7 @@ public class CharlieBullet : Bullet
 			}
             ObjectPoolManager.DestroyPooled(dangerEffect);
             dangerEffect = null;
+            dangerFollow = null;
         }
         
     }

@@ -352,6 +352,6 @@ public class CharlieShooting : MonoBehaviour
 
     public bool IsShooting()
     {
-        return IsInvoking("PrepareShot");
+        return IsInvoking("PrepareShotInternal");
     }
 }

@@ -86,9 +86,10 @@ public class Explosion : MonoBehaviour
             bool blocked = false;
 			Vector3 direction = collider.bounds.center - transform.position;
 
-            // Hits come back in no set order, so any blocker along the ray stops the collider,
-            // even one further away than the target.
+            // Hits come back in no set order, so they are sorted nearest first; only what lies
+            // before the target can block it.
             RaycastHit[] hits = Physics.RaycastAll(transform.position + direction.normalized * definateExplosionRadius, direction.normalized, direction.magnitude, hitLayers);
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 
             for (int j = 0; j < hits.Length; j++)
             {

@@ -304,8 +304,9 @@ public class Health : MonoBehaviour
                 health = maxHealth;
             }
 
-            if (health > maxHealth)
+            if (health >= maxHealth)
             {
+                health = maxHealth;
                 StopRegeneration();
             }
         }
@@ -333,6 +334,10 @@ public class Health : MonoBehaviour
     public void Kill(AnimationClip deathAnim)
     {
         float animLength = 0;
+
+        // A dead body does not regenerate, even if a hit just before death scheduled it.
+        CancelInvoke("StartRegeneration");
+        StopRegeneration();
 
         if (rigidbodyNode != null)
         {

@@ -29,7 +29,7 @@ public class MissileLayerChanger : MonoBehaviour
         }
 	}
 
-    void Start()
+    void OnEnable()
     {
         // The object stays on its starting layer for changeAfterTime, then takes the new layer.
         Invoke("ChangeLayer", changeAfterTime);
@@ -45,7 +45,8 @@ public class MissileLayerChanger : MonoBehaviour
     void OnDisable()
     {
         // Restores the starting layer when disabled so a pooled missile comes back on its default
-        // layer.
+        // layer; a change still pending from its last flight is dropped.
+        CancelInvoke("ChangeLayer");
         if (layerChangeObject != null)
         {
             layerChangeObject.layer = defaultLayer;

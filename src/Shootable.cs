@@ -113,7 +113,7 @@ public class Shootable : MonoBehaviour
 
 	public void TallyAccuracy()
 	{
-		if (this.countTowardsAccuracy)
+		if (this.countTowardsAccuracy && this.accuracyCounter != null)
 		{
 			this.accuracyCounter.AddHit();
 		}

@@ -57,12 +57,17 @@ public class J19_GrenadesTests : GameTest
 	public void J19_Grenades_FuseExplosionDamagesInRangeNotBehindBlockerAndPushesBodies()
 	{
 		BuildLevel();
-		// Explosion takes the first of RaycastAll's unordered hits; the wall, built first, comes first.
+		// The blocker stands between the blast and Hidden.
 		var wall = Inactive("Wall");
 		wall.transform.position = new Vector3(10f, 0f, -2f);
 		wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
 		wall.AddComponent<ExplosionBlocker>();
 		wall.active = true;
+		// A plain wall just behind Near, built first, does not shield it.
+		var back = Inactive("Back");
+		back.transform.position = new Vector3(10f, 0f, 3.95f);
+		back.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
+		back.active = true;
 		var near = Target("Near", new Vector3(10f, 0f, 3f));
 		var hidden = Target("Hidden", new Vector3(10f, 0f, -3f));
 		var far = Target("Far", new Vector3(17f, 0f, 0f));
@@ -119,5 +124,21 @@ public class J19_GrenadesTests : GameTest
 		Assert.Equal(3f, next.HealthPoints);
 		Host.Run(0.6f);
 		Assert.Equal(2f, next.HealthPoints);
+	}
+
+	[Fact]
+	public void J19_Rockets_PooledMissileChangesLayerOnEachFlight()
+	{
+		var missile = Inactive("Missile");
+		missile.AddComponent<MissileLayerChanger>().changeToLayer = 1 << 9;
+		for (int i = 0; i < 2; i++)
+		{
+			missile.active = true;
+			Host.Run(0.2f);
+			Assert.Equal(0, missile.layer);
+			Host.Run(0.2f);
+			Assert.Equal(9, missile.layer);
+			missile.active = false;
+		}
 	}
 }

@@ -65,6 +65,8 @@ public class J20_DamageAndDeathTests : GameTest
 		Shoot(body);
 		Assert.Equal(3f, body.HealthPoints);
 		body.SendMessage("Invincible", false);
+		// This scene has no accuracy counter.
+		body.GetComponent<Shootable>().countTowardsAccuracy = true;
 		Shoot(body);
 		Assert.Equal(2f, body.HealthPoints);
 	}
@@ -86,5 +88,10 @@ public class J20_DamageAndDeathTests : GameTest
 		Assert.InRange(body.HealthPoints, 2f, 3f);
 		Host.Run(2f);
 		Assert.InRange(body.HealthPoints, 5f, 5.1f);
+		// Killed soon after a hit, it stays dead.
+		Shoot(body, 2);
+		Shoot(body, 3);
+		Host.Run(2.5f);
+		Assert.False(body.Alive());
 	}
 }

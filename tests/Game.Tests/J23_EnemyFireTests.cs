@@ -60,6 +60,7 @@ public class J23_EnemyFireTests : EnemyScene
 		// The event comes at 1.2 s; shots 0.5 s after it, then every 0.5 s; each flies 0.7 s.
 		Host.Run(2.5f);
 		Assert.Equal(8f, heroHealth.HealthPoints);
+		Assert.True(shooting.IsShooting());
 		Host.Run(1.5f);
 		Assert.Equal(4f, heroHealth.HealthPoints);
 	}
