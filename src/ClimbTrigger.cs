@@ -42,7 +42,7 @@ public class ClimbTrigger : MonoBehaviour
         float animationLength = 0f;
 
 
-        if (collider.attachedRigidbody.tag == "Player")
+        if (collider.attachedRigidbody != null && collider.attachedRigidbody.tag == "Player")
         {
             collider.attachedRigidbody.velocity = Vector3.zero;
             animationLength = playerAnimation.CrossFadeAnimation(PlayerAnimation.PlayerAnimationType.Climb, false);

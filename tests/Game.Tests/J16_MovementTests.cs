@@ -128,7 +128,11 @@ public class J16_MovementTests : GameTest
 		climb.attachPoint = HeroScene.Make("Top", climb.transform).transform;
 		climb.attachPoint.position = new Vector3(7f, 4f, 0f);
 		HeroScene.Ground(new Vector3(19f, 2.5f, 0f), new Vector3(25f, 1f, 10f));
+		// The ledge moves on a kinematic body, so the ground strip it overlaps enters it too.
+		climb.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		climb.gameObject.SetActiveRecursively(true);
+		Host.Run(0.1f);
+		Assert.True(hero.GetComponent<PlayerShooting>().enabled);
 
 		while (hero.transform.position.x < 3f) Host.Frame();
 		Host.Run(0.1f);
