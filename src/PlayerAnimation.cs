@@ -51,13 +51,6 @@ public class PlayerAnimation : MonoBehaviour {
 	
 	void Awake () {
 		
-		if (defaultAnimations != null) {
-			// Names are copied before blocking flags are set; a set with empty entries leaves
-			// those slots null.
-			SetStateAnimations(defaultAnimations);
-		}
-		
-		
 		for (int i = 0; i < blockingAnimations.Length; ++i) {
 			blockingAnimations[i] = false;
 		}
@@ -65,6 +58,15 @@ public class PlayerAnimation : MonoBehaviour {
 		for (int i = 0; i < blockingAnimationTypes.Length; ++i) {
 			// Types listed in the inspector are marked blocking; Count or None here would throw.
 			blockingAnimations[(int)blockingAnimationTypes[i]] = true;
+		}
+	}
+	
+	void Start () {
+		
+		if (defaultAnimations != null) {
+			// Copied in Start, once the set's own Awake has built its names; a set with empty
+			// entries leaves those slots null.
+			SetStateAnimations(defaultAnimations);
 		}
 	}
 	

@@ -83,6 +83,21 @@ public class J21_HeroAnimationTests : GameTest
 	}
 
 	[Fact]
+	public void J21_PlayerAnimation_DefaultSetOnAnObjectWokenAfterTheHero()
+	{
+		HeroScene.World();
+		HeroScene.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 10f));
+		hero = HeroScene.Hero(new Vector3(0f, 5f, 0f));
+		var bike = HeroScene.Set(HeroScene.Make("Bike"), HeroScene.Model, "Bike");
+		hero.GetComponent<PlayerAnimation>().defaultAnimations = bike;
+		hero.active = true;
+		bike.gameObject.active = true;
+		Host.Run(1f);
+		Assert.True(HeroScene.Model.IsPlaying("BikerollAnimation"));
+		Assert.True(hero.GetComponent<PlayerAnimation>().Blocking);
+	}
+
+	[Fact]
 	public void J21_PlayerAnimationChanger_ZoneSwapsTheSet()
 	{
 		Build(new Vector3(0f, 1.1f, 0f));
