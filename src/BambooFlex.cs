@@ -54,7 +54,11 @@ public class BambooFlex : MonoBehaviour {
 	}
 
 	void OnCollisionExit(Collision collision) {
-		// Any object leaving, player or not, schedules the release, even if no bend had started.
+		if(collision.gameObject.tag != "Player")
+			return;
+
+		// The player leaving schedules the release once, even if no bend had started.
+		CancelInvoke("StopFlex");
 		Invoke("StopFlex", collisionEnterAnimation.length);
 	}
 

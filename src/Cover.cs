@@ -58,7 +58,8 @@ public class Cover : MonoBehaviour
     }
 
     /// <summary>
-    /// Each zone adds one; when the count reaches 0, Disable runs after coverDisabledDelay.
+    /// Each zone adds one; when the count reaches 0, Disable runs after coverDisabledDelay unless
+    /// a zone is added first.
     /// </summary>
     public void RemoveZone()
     {
@@ -72,6 +73,7 @@ public class Cover : MonoBehaviour
     public void AddZone()
     {
         activeZones++;
+        CancelInvoke("Disable");
     }
 
     private void Disable()

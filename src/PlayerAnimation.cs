@@ -192,7 +192,7 @@ public class PlayerAnimation : MonoBehaviour {
 		// others just jump to the kept time.
 		if (animationNode[animationName].clip == animationNode.clip) {
 			
-			float offsetLeft = -defaultFadeLength;
+			float offsetLeft = 0;
 			if (animationNode[animationName].wrapMode == WrapMode.Loop || animationNode[animationName].wrapMode == WrapMode.PingPong) {
 				animationNode.PlayQueued(animationName);
 				// A queued loop starts after the current one, so its length is added to the wait.

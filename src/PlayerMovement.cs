@@ -196,11 +196,11 @@ public class PlayerMovement : MonoBehaviour {
 			}
 		}
 
-		// Hiding the help also resets the idle timer, so it needs another full threshold of
-		// stillness to reappear.
+		// Moving resets the idle timer, so help needs a full threshold of unbroken stillness to
+		// appear or reappear.
+		uiEnablerZoneTime = 0;
 		if(uiEnablerZone != null && showingUIEnablerHelp)
 		{
-			uiEnablerZoneTime = 0;
 			showingUIEnablerHelp = false;
 			uiEnablerZone.HideHelp();
 		}
