@@ -31,11 +31,10 @@ public class CalloutPlacement : MonoBehaviour {
 	            transform.parent = lookAtComponent.followObject;
 
 	        lookAtComponent.LookAt();
-		}
 
-        // Fails if followObject is null, since the check above does not cover this line.
-        transform.position = lookAtComponent.followObject.position + 
-            lookAtComponent.transform.forward * Mathf.Lerp(placementMin, placementMax, t) +
-            offsetAfterCorrection;
+	        transform.position = lookAtComponent.followObject.position + 
+	            lookAtComponent.transform.forward * Mathf.Lerp(placementMin, placementMax, t) +
+	            offsetAfterCorrection;
+		}
     }
 }

@@ -78,7 +78,7 @@ public class ChickenAwards : MonoBehaviour {
 			//Yippie! one more kill before the chain was broken
 			chainedKills++;
 			//only pick the award, if the best award isn't already taken
-			if (bestAward == null){
+			if (bestAward == null && chainKillMessages != null && chainKillMessages.Length > 0){
 				// The first chained kill takes message 0; past the end of the array the last
 				// message repeats.
 				int ChainMessageIndex = chainedKills - 1;				

@@ -282,6 +282,10 @@ public class ComboCounter : MonoBehaviour
             // Counts were already reset, so listeners always receive 0 here.
             SendListenerMessage("OnFinishCombo", comboCounter.Count);
         }
+        else
+        {
+            KillCombo();
+        }
     }
 
     public void Update()

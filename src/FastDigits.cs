@@ -77,6 +77,8 @@ public class FastDigits : MonoBehaviour
 	public void SetDigits(int displayTotal)
 	{
 		Initialise();
+		if(places == null)
+			return;
 
 		int workingTotal = displayTotal;
 		for (int i = 0; i < places.Count; ++i)

@@ -67,7 +67,7 @@ public class HelpPopup : MonoBehaviour
     
     void DismissImediatly()
     {
-        CancelInvoke("Dismiss");
+        CancelInvoke();
 
         gameObject.SetLayerRecursively(LayerMask.NameToLayer("Disabled"));
         slideOnOff.ResetAtEndOfOff();

@@ -65,6 +65,7 @@ public class HelpTapMe : MonoBehaviour
     
     void OnSpawn()
     {
+        activated = true;
         if (showWhen == DisplayEvents.OnSpawnTimeout)
         {
             Invoke("DisplayHelp", showTimeout);
@@ -74,7 +75,8 @@ public class HelpTapMe : MonoBehaviour
     void OnKill()
     {
         activated = false;
-        // After a kill the marker never shows again and hiding stops rescheduling.
+        // After a kill the marker shows again only once the character spawns again, and hiding
+        // stops rescheduling.
         restartTimerOnHide = false;
 
         if (hideWhen == DisplayEvents.OnKill)

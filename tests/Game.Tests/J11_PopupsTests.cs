@@ -95,6 +95,23 @@ public class J11_PopupsTests : GameTest
 	}
 
 	[Fact]
+	public void J11_Popups_ALevelLoadBeforeThePopupSpawnsKeepsItOff()
+	{
+		BuildScene();
+		var prefab = Popup("LoadHelp");
+		prefab.GetComponent<HelpPopup>().spawnDelay = 1f;
+		Spawner(prefab).SendMessage("OnPickedUp");
+		Host.Run(0.6f);
+		var popup = node.GetChild(0).gameObject;
+		Object.DontDestroyOnLoad(node.root.gameObject);
+		Host.Scenes = new[] { "Menu", "Level" };
+		Application.LoadLevel(1);
+		Host.Run(3f);
+		Assert.Equal(disabled, popup.layer);
+		Assert.False(popup.GetComponent<SlideOnOff>().OnScreen());
+	}
+
+	[Fact]
 	public void J11_Popups_SharedCooldownHoldsBackOtherSpawners()
 	{
 		BuildScene();
@@ -167,5 +184,25 @@ public class J11_PopupsTests : GameTest
 		Host.Run(0.2f);
 		Assert.Same(marker, enemy.transform.GetChild(0));
 		Assert.True(marker.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void J11_Popups_TapMeMarkerGoesOnKillAndShowsAgainWhenTheEnemySpawnsAgain()
+	{
+		var enemy = Inactive("Enemy");
+		var tapMe = enemy.AddComponent<HelpTapMe>();
+		tapMe.helpAssetPrefab = Inactive("TapMe");
+		tapMe.showWhen = HelpTapMe.DisplayEvents.OnSpawnTimeout;
+		tapMe.hideWhen = HelpTapMe.DisplayEvents.OnKill;
+		tapMe.showTimeout = 1f;
+		enemy.active = true;
+		for (int life = 0; life < 2; life++)
+		{
+			enemy.SendMessage("OnSpawn");
+			Host.Run(1.1f);
+			Assert.Equal(1, enemy.transform.childCount);
+			enemy.SendMessage("OnKill");
+			Assert.Equal(0, enemy.transform.childCount);
+		}
 	}
 }

@@ -106,5 +106,15 @@ public class J25_AwardSourcesTests : GameTest
 		for (int i = 0; i < names.Length; i++) names[i] = bin.transform.GetChild(i).name;
 		Assert.Equal(new[] { "OverKill(Clone)", "BlastKill(Clone)", "Chain2(Clone)" }, names);
 		Assert.Equal(new Vector3(0, 1, 0), bin.transform.GetChild(0).position);
+
+		// A chicken with no chain messages killed in the chain calls out nothing.
+		var plain = Target("Chicken");
+		plain.gameObject.AddComponent<Shootable>();
+		plain.gameObject.AddComponent<ChickenAwards>();
+		plain.gameObject.SetActiveRecursively(true);
+		plain.SendMessage("OnShot", new Shootable.OnShotParameters { damage = 1 });
+		Host.Frame();
+		Assert.Equal(3, bin.transform.childCount);
+		Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
 	}
 }

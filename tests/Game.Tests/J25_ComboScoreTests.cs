@@ -160,12 +160,24 @@ public class J25_ComboScoreTests : GameTest
 		Shoot(Enemy(0, hit), 1);
 		Host.Run(2f);
 		Assert.Equal(0, score.scoreCounter.Count);
-		Assert.Equal(2, combo.ComboCount);
+		// Timed out short of the count, the combo is lost.
+		Assert.False(combo.ComboGoing);
+		Assert.Equal(0, combo.ComboCount);
 
-		Shoot(Enemy(0, hit), 1);
-		Host.Run(1f);
+		for (int i = 0; i < 3; i++)
+		{
+			Shoot(Enemy(0, hit), 1);
+			Host.Frame();
+		}
+		Host.Run(2f);
 		Assert.Equal(3, score.scoreCounter.Count);
 		Assert.False(combo.ComboGoing);
+
+		// A number display without digit slots takes its count all the same.
+		var bare = Inactive("Bare").AddComponent<FastDigits>();
+		bare.gameObject.active = true;
+		bare.Count = 7;
+		Assert.Equal(7, bare.Count);
 	}
 
 	[Fact]
@@ -188,5 +200,13 @@ public class J25_ComboScoreTests : GameTest
 		Vector3 placed = bin.transform.GetChild(0).position - cam.transform.position;
 		Assert.Equal(50f, placed.magnitude, 3);
 		Assert.Equal(0.2f, placed.x / placed.z, 3);
+
+		// A callout with nothing to follow stays where it is.
+		var loose = Inactive("Loose");
+		loose.AddComponent<CalloutPlacement>();
+		Inactive("Look", loose.transform).AddComponent<LookAtXYZ>();
+		loose.SetActiveRecursively(true);
+		Host.Frame();
+		Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
 	}
 }
