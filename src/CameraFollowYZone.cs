@@ -34,12 +34,16 @@ public class CameraFollowYZone : MonoBehaviour {
 	
 	void OnTriggerEnter (Collider otherCollider)
 	{
+		if (otherCollider.gameObject != hero)
+			return;
 		follower.FollowY (true);
 		delayedEndFollow = false;
 	}
 	
 	void OnTriggerExit (Collider otherCollider)
 	{
+		if (otherCollider.gameObject != hero)
+			return;
 		// Leaving mid-jump keeps Y following until landing so the camera does not snap away in the
 		// air.
 		if (!followTillEndOfJump || heroMovement.CanJump ())

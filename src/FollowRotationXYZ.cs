@@ -55,14 +55,17 @@ public class FollowRotationXYZ : MonoBehaviour
             target = transform;
         }
 
-        // FindGameObjectWithTag throws for an undefined tag and returns null for an unused one;
-        // the null case is also caught, as the dereference then throws a NullReferenceException,
-        // not a UnityException.
+        // FindGameObjectWithTag throws for an undefined tag and returns null for an unused one,
+        // which leaves followObject empty for the name search below.
         if (followObjectTag != string.Empty && followObject == null)
         {
             try
             {
-                followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+                GameObject go = GameObject.FindGameObjectWithTag(followObjectTag);
+                if (go != null)
+                {
+                    followObject = go.transform;
+                }
             }
             catch (UnityException)
             {
@@ -172,7 +175,11 @@ public class FollowRotationXYZ : MonoBehaviour
             {
                 try
                 {
-                    followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+                    GameObject go = GameObject.FindGameObjectWithTag(followObjectTag);
+                    if (go != null)
+                    {
+                        followObject = go.transform;
+                    }
                 }
                 catch (UnityException)
                 {

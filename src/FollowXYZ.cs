@@ -101,10 +101,11 @@ public class FollowXYZ : MonoBehaviour {
 	private void Awake(){
 		if(target == null) target = transform;
 		// FindGameObjectWithTag throws for a tag that is not defined and gives null when no object
-		// has it; the null case is not caught here.
+		// has it, which leaves followObject empty for the name lookup.
 		if(followObjectTag != string.Empty && followObject == null){
 			try  {        
-				followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+				GameObject go = GameObject.FindGameObjectWithTag(followObjectTag);
+				if (go!=null) followObject = go.transform;
 			}
 			catch (UnityEngine.UnityException){
 				Debug.LogError(GetType().Name + ".Start(): followObjectTag " + followObjectTag + " does not exist.");
@@ -219,9 +220,9 @@ public class FollowXYZ : MonoBehaviour {
 		if(smoothFollow){
 			newPosition = Vector3.SmoothDamp(target.position, targetPosition, ref velocity, smoothingWeight);
 		}else{
-			// Without smoothing, velocity keeps the last jump, so SmoothDamp starts from that
-			// speed when smoothing is turned on again.
-			velocity = newPosition - target.position;
+			// Without smoothing the target jumps, so SmoothDamp starts from rest when smoothing is
+			// turned on again.
+			velocity = Vector3.zero;
 		}
 		target.position = newPosition;
 	}
@@ -237,7 +238,8 @@ public class FollowXYZ : MonoBehaviour {
 			//once they appear, think of projectiles which appear as prefabs into the scene and need to follow the player until the first one gets shot.
 			if(followObjectTag != string.Empty && followObject == null){
 				try{
-					followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+					GameObject go = GameObject.FindGameObjectWithTag(followObjectTag);
+					if (go!=null) followObject = go.transform;
 				}catch(UnityEngine.UnityException){
 					Debug.LogError(GetType().Name + ".Start(): followObjectTag " + followObjectTag + " does not exist.");
 				}	

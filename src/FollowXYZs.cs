@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class FollowXYZs : MonoBehaviour {
 	/// <summary>
-	/// Follows the sum of the group's positions divided by the group's length, with an optional
+	/// Follows the average position of the group's remaining objects, with an optional
 	/// offset and a box relative to the target's parent.
 	/// </summary>
 	public Transform target;
@@ -44,9 +44,7 @@ public class FollowXYZs : MonoBehaviour {
 		this.y = sety;
 		this.z = setz;
 		this.smoothFollow = false;
-		// FixedUpdate returns early unless the mode is FixedUpdate and the game is playing, so
-		// this snap only happens in that case.
-		FixedUpdate();
+		Follow();
 		this.smoothFollow = tempSmoothFollow;
 		this.x = tempX;
 		this.y = tempY;
@@ -120,7 +118,7 @@ public class FollowXYZs : MonoBehaviour {
 	private void Start(){
 		//disable the script if we should not execute in game play mode, this could be useful for a script which should only be used in edit mode to set up 
 		//complex animations, once used we do not want to run the script in game mode for performance reasons
-		if(!executeInGameMode){
+		if(!executeInGameMode && Application.isPlaying){
 			enabled = false;
 		} 
 		
@@ -227,8 +225,8 @@ public class FollowXYZs : MonoBehaviour {
 	
 	//update if not in physics mode
 	private void LateUpdate(){		
-		// Unlike Update, this runs in the editor too when the mode is LateUpdate.
 		if(executeInGameMode == false || followWhen != FollowWhen.LateUpdate) return;
+		if(executeInEditMode == false && Application.isPlaying == false) return;
 		Follow();
     }
 }

@@ -33,7 +33,9 @@ public class LookAtXYZ : MonoBehaviour
         {
             try
             {
-                followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+                GameObject go = GameObject.FindGameObjectWithTag(followObjectTag);
+                if (go != null)
+                    followObject = go.transform;
             }
             catch (UnityException)
             {
@@ -69,7 +71,9 @@ public class LookAtXYZ : MonoBehaviour
             {
                 try
                 {
-                    followObject = GameObject.FindGameObjectWithTag(followObjectTag).transform;
+                    GameObject go = GameObject.FindGameObjectWithTag(followObjectTag);
+                    if (go != null)
+                        followObject = go.transform;
                 }
                 catch (UnityException)
                 {

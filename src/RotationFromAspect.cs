@@ -16,7 +16,7 @@ public class RotationFromAspect : MonoBehaviour {
 		if( overrideCamera == null ){
 			overrideCamera = Camera.mainCamera;
 		}
-		if( Camera.mainCamera == null ){ return; }
+		if( overrideCamera == null ){ return; }
 		// Skips work unless the aspect has moved by more than 0.01 since the last apply.
 		if( lastAspect <= overrideCamera.aspect + 0.01f && lastAspect >= overrideCamera.aspect - 0.01f ){ return; }
 		lastAspect = overrideCamera.aspect;

@@ -33,7 +33,10 @@ public class ShakeCameraEffect : MonoBehaviour
 	private void Awake()
 	{
 		this.cam = GameObject.FindGameObjectWithTag("CameraShake");
-		this.cameraShake = this.cam.GetComponent<CameraShake>();
+		if (this.cam != null)
+		{
+			this.cameraShake = this.cam.GetComponent<CameraShake>();
+		}
 	}
 
 	private void Shake(float violence)

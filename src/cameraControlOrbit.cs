@@ -96,7 +96,7 @@ public class CameraControlOrbit : MonoBehaviour {
     ///<summary>
     /// The controller of camera translation speed
     ///<summary>
-    public MouseControlConfiguration depthTranslation = new MouseControlConfiguration() {sensitivity = 2};
+    public MouseControlConfiguration depthTranslation = new MouseControlConfiguration() {sensitivity = 0.2f};
 
     ///<summary>
     /// The axis name in input settings whose value will rotate the camera around given pivot point by Y (up) axis
@@ -108,12 +108,12 @@ public class CameraControlOrbit : MonoBehaviour {
     ///<summary>
     public string mouseVerticalAxisName = "Mouse Y";
 
-    public MouseScrollConfiguration scroll = new MouseScrollConfiguration() {sensitivity = 20};
+    public MouseScrollConfiguration scroll = new MouseScrollConfiguration() {sensitivity = 2};
     public string scrollAxisName = "Mouse ScrollWheel";
 
     public TouchControlConfiguration yawTouch = new TouchControlConfiguration() {gesture = GestureType.Swipe, touchCount = 1, sensitivity = 1};
     public TouchControlConfiguration pitchTouch = new TouchControlConfiguration() {gesture = GestureType.Swipe, touchCount = 1, sensitivity = 1};
-    public TouchControlConfiguration depthTranslationTouch = new TouchControlConfiguration() {gesture = GestureType.Pinch, touchCount = 2, sensitivity = 1};
+    public TouchControlConfiguration depthTranslationTouch = new TouchControlConfiguration() {gesture = GestureType.Pinch, touchCount = 2, sensitivity = 0.01f};
 
     void MouseUpdate()
     {

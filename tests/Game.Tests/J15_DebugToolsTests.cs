@@ -138,4 +138,23 @@ public class J15_DebugToolsTests : GameTest
 		Host.Frame();
 		Assert.Equal(-8f, cam.position.x, 3);
 	}
+
+	[Fact]
+	public void J15_DebugTools_OrbitCameraZoomsAFifthOfItsDistanceAtDefaultSensitivities()
+	{
+		var cam = Camera<CameraControlOrbit>(new Vector3(0f, 0f, -10f), c => { c.scroll.activate = c.depthTranslation.activate = c.depthTranslationTouch.activate = true; });
+		// One notch of the wheel, a drag up with the left button, then fingers 100 px apart spreading to 120.
+		Host.SetAxis("Mouse ScrollWheel", 0.1f);
+		Host.Frame();
+		Host.SetAxis("Mouse ScrollWheel", 0f);
+		Assert.Equal(-8f, cam.position.z, 3);
+		Host.SetMouseButton(0, true);
+		Host.SetAxis("Mouse Y", 1f);
+		Host.Frame();
+		Host.SetMouseButton(0, false);
+		Assert.Equal(-6.4f, cam.position.z, 3);
+		Host.SetTouches(Finger(0, TouchPhase.Moved, 290, 300, -10f), Finger(1, TouchPhase.Moved, 410, 300, 10f));
+		Host.Frame();
+		Assert.Equal(-5.12f, cam.position.z, 3);
+	}
 }

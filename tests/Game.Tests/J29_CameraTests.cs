@@ -44,6 +44,13 @@ public class J29_CameraTests : GameTest
 		turn.followObject = hero.transform;
 		turn.followObjectTag = turn.followObjectName = "";
 		compass.active = true;
+		// A tag no object carries leaves the name to find the hero.
+		var tail = Inactive("Tail");
+		var trail = tail.AddComponent<FollowXYZ>();
+		var twist = tail.AddComponent<FollowRotationXYZ>();
+		trail.followObjectTag = twist.followObjectTag = "Respawn";
+		trail.followObjectName = twist.followObjectName = "Hero";
+		tail.active = true;
 		var model = Inactive("Model", hero.transform);
 		model.AddComponent<InterpolateMovement>().rigidbodyNode = hero.rigidbody;
 		model.active = true;
@@ -60,6 +67,8 @@ public class J29_CameraTests : GameTest
 		yZone.followerObjectTag = "CameraFollow";
 		yZone.followTillEndOfJump = false;
 		zone.active = true;
+		// An enemy standing in the zone, then leaving it while the hero is inside, switches nothing.
+		Body("Enemy", null, new Vector3(8f, 0f, 0f), new Vector3(0f, 0f, 1.5f));
 
 		Host.Run(0.5f);
 		Vector3 h = hero.transform.position;
@@ -80,6 +89,8 @@ public class J29_CameraTests : GameTest
 		Assert.InRange(h.y + 3f - rig.transform.position.y, 0f, 0.1f);
 		Assert.Equal(90f, compass.transform.rotation.eulerAngles.y, 1);
 		Assert.Equal(30f, compass.transform.rotation.eulerAngles.z, 1);
+		Assert.Equal(90f, tail.transform.rotation.eulerAngles.y, 1);
+		Assert.InRange(h.x - tail.transform.position.x, 0f, 0.1f);
 		Assert.True(Vector3.Angle(Vector3.up, marker.transform.up) < 0.01f);
 		Object.Destroy(buddy);
 		Host.Run(2f);
