@@ -112,8 +112,8 @@ public class ChopperReached : MonoBehaviour
 		// be stopped separately.
 		heroShooting.CancelInvoke();//Stop Auto firing
 		// EndLevel runs once the take-off clip's full length has played, so the tally screen or
-		// the level change waits for the chopper to leave.
-		Invoke("EndLevel", animation[chopperTakeOffAnimation.name].length);
+		// the level change waits for the chopper to leave; without a clip it runs at once.
+		Invoke("EndLevel", chopperTakeOffAnimation != null ? animation[chopperTakeOffAnimation.name].length : 0f);
 	}
 	
 	void EndLevel(){

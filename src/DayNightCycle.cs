@@ -184,9 +184,10 @@ public class DayNightCycle : MonoBehaviour
     {
         if (dayNightActivated)
         {
-            // The modulo limits only each step; the wrap into 0..1 happens on the next line. E.g.
-            // start 0.8 with progression 0.5 gives 0.3.
-            progression += (Time.smoothDeltaTime * dayNightLengthScale) % 1f;
+            // The modulo keeps progression within 0..1, so small steps are not lost in a long
+            // session; the start time is added and wrapped on the next line. E.g. start 0.8 with
+            // progression 0.5 gives 0.3.
+            progression = (progression + Time.smoothDeltaTime * dayNightLengthScale) % 1f;
             float normalisedTime = (normalisedStartTime + progression) % 1f;
             for (int i = 0; i < animationStates.Count; i++)
             {

@@ -42,13 +42,18 @@ public class EmitOnce : MonoBehaviour
 
 		intialised = true;
 
-		// FindGameObjectWithTag throws UnityException on an undefined tag; the catch only logs,
-		// and lookup falls through to this object and then its children.
+		// FindGameObjectWithTag throws UnityException on an undefined tag and finds nothing when no
+		// active object carries it; the catch only logs, and lookup falls through to this object and
+		// then its children.
 		if (emitter == null && emitterTag != string.Empty)
 		{
 			try
 			{
-				emitter = GameObject.FindGameObjectWithTag(emitterTag).GetComponent<ParticleEmitter>();
+				GameObject emitterObject = GameObject.FindGameObjectWithTag(emitterTag);
+				if (emitterObject != null)
+				{
+					emitter = emitterObject.GetComponent<ParticleEmitter>();
+				}
 			}
 			catch (UnityException)
 			{

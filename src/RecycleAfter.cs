@@ -75,8 +75,8 @@ public class RecycleAfter : MonoBehaviour {
 			audioSource = GetComponentInChildren<AudioSource>();
 		}
 		
-		if( onSoundEnd && audioSource != null ){
-			// Needs a clip on the source; a source without a clip throws here.
+		// A source without a clip has no sound to wait for.
+		if( onSoundEnd && audioSource != null && audioSource.clip != null ){
 			longestDelay = Mathf.Max( longestDelay, audioSource.clip.length  );
 			shortestDelay = Mathf.Min( shortestDelay, audioSource.clip.length );
 			anyConditions = true;

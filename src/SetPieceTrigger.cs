@@ -5,6 +5,7 @@ public class SetPieceTrigger : MonoBehaviour {
 	public GameObject[] setPieces;
 	public bool activeInEditMode = false;
 	public bool disableOnTrigger = true;
+	private bool triggered;
 	
 	/// <summary>
 	/// Set pieces start inactive in every scene and are shown only when the trigger is entered.
@@ -20,10 +21,13 @@ public class SetPieceTrigger : MonoBehaviour {
 			for( int i = 0; i < setPieces.Length; i++ ){
 				GameObject value = setPieces[i];
 				value.SetActiveRecursively( true );
-				// Start is sent by hand after the pieces are activated so their setup runs at that
-				// moment.
-				value.SendMessage( "Start", SendMessageOptions.DontRequireReceiver );
+				// The engine runs Start on the first activation; on later ones Start is sent by hand
+				// so their setup runs again at that moment.
+				if( triggered ){
+					value.SendMessage( "Start", SendMessageOptions.DontRequireReceiver );
+				}
 			}
+			triggered = true;
 			// With disableOnTrigger the pieces are activated only once.
 			enabled = !disableOnTrigger;
 		}

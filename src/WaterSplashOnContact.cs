@@ -66,8 +66,8 @@ public class WaterSplashOnContact : MonoBehaviour
 			if(canSpawnListTimer.ContainsKey(otherCollider))
 			{
             	// Converts the movement since the last stored position into a speed; the stored
-            	// position only updates when an effect spawns, so it spans that whole interval.
-            	Vector3 positionDiff = (otherCollider.transform.position - canSpawnListSpeed[otherCollider]) * DeltaRealtime.inverseFixedDeltaTime;
+            	// position only updates when an effect spawns, so it is divided by that whole interval.
+            	Vector3 positionDiff = (otherCollider.transform.position - canSpawnListSpeed[otherCollider]) / (Time.time - canSpawnListTimer[otherCollider]);
 
 				// Slow bodies get ripples, fast ones get splashes, each with its own minimum
 				// interval.

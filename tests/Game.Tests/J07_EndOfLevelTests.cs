@@ -57,5 +57,11 @@ public class J07_EndOfLevelTests : EndOfLevelScene
 		Assert.Equal(2, root.GetComponent<PersistRecorder>().persisted);
 		Assert.True(Progress.LevelUnlocked(3));
 		Assert.True(Saved("unlocked.file"));
+
+		// A chopper with no take-off clip ends the level at once.
+		chopper.GetComponent<ChopperReached>().chopperTakeOffAnimation = null;
+		hero.rigidbody.velocity = new Vector3(5f, 0f, 0f);
+		Host.Run(3f);
+		Assert.Equal(4, Application.loadedLevel);
 	}
 }

@@ -154,5 +154,7 @@ public class J28_SetPieceTests : GameTest
 		Assert.Equal(0f, bin.transform.GetChild(0).position.y);
 		Host.Run(3f);
 		Assert.InRange(body.position.y, -0.5f, 0f);
+		// Bobbing slowly at the surface, it ripples.
+		Assert.True(Spawned("Ripple") > 0);
 	}
 }

@@ -133,6 +133,10 @@ public class J30_SlowMotionTests : GameTest
 		var realSync = Clip("RealSync", true, true);
 		var scaled = Clip("Scaled", false, false);
 		var scaledSync = Clip("ScaledSync", false, true);
+		// The same modes with their clip listed by name.
+		var listed = new[] { Clip("RealSyncListed", true, true), Clip("ScaledListed", false, false) };
+		foreach (var go in listed)
+			go.GetComponent<RealtimeAnimation>().specificAnimations = new[] { go.animation.clip };
 		Host.Run(0.5f);
 		ui.SendMessage("Pause");
 		Host.Run(1f);
@@ -140,12 +144,15 @@ public class J30_SlowMotionTests : GameTest
 		Assert.Equal(Time.realtimeSinceStartup, realSync.transform.position.x, 1);
 		Assert.Equal(0.5f, scaled.transform.position.x, 1);
 		Assert.Equal(0.5f, scaledSync.transform.position.x, 1);
+		Assert.Equal(Time.realtimeSinceStartup, listed[0].transform.position.x, 1);
+		Assert.Equal(0.5f, listed[1].transform.position.x, 1);
 
 		ui.SendMessage("Unpause");
 		With<PhysicsUpdate>("Physics");
 		Host.Run(1f, 1f / 30f);
 		Assert.InRange(real.transform.position.x, 2.4f, 2.55f);
 		Assert.InRange(scaled.transform.position.x, 1.4f, 1.55f);
+		Assert.InRange(listed[1].transform.position.x, 1.4f, 1.55f);
 		Assert.Equal(Time.time, scaledSync.transform.position.x, 1);
 		Assert.Equal(1f / 30f, Time.fixedDeltaTime, 4);
 	}

@@ -81,6 +81,7 @@ public class J32_EffectsTests : GameTest
 		emitter.minEnergy = emitter.maxEnergy = 0.5f;
 		spark.AddComponent<EmitOnce>().emitOnEnable = false;
 		spark.AddComponent<RecycleAfter>();
+		spark.AddComponent<AudioSource>();
 
 		var show = Inactive("Show");
 		var a = new GameObject("A").transform;
@@ -156,7 +157,8 @@ public class J32_EffectsTests : GameTest
 		Assert.Null(sorter.GetComponent<RenderQueueSorter>());
 	}
 
-	// A burst sized for the screen: speeds held within the limits (as lengths), then scaled by camera distance.
+	// A burst sized for the screen: speeds held within the limits (as lengths), then scaled by camera distance;
+	// with no object carrying the emitter's tag, its own emitter is used.
 	[Fact]
 	public void J32_Effects_ScreenSizedBurstKeepsSpeedsWithinLimits()
 	{
@@ -177,6 +179,7 @@ public class J32_EffectsTests : GameTest
 			once.overrideEmitterVelocity = true;
 			once.minSpawnVelocity = 2f;
 			once.maxSpawnVelocity = 3f;
+			once.emitterTag = "Sparks";
 			fx.active = true;
 			Host.Frame();
 			Assert.Equal(5, emitter.particleCount);
