@@ -96,9 +96,12 @@ public class CharlieAwards : MonoBehaviour
 		if (lastKillTime + chainKillTimeOut > Time.time)
 		{
 			chainedKills++;
-			int index = chainedKills - 1;
-			index = Mathf.Clamp (index, 0, chainKillMessages.Length - 1);
-			SetBestAward (chainKillMessages[index]);
+			if (chainKillMessages != null && chainKillMessages.Length > 0)
+			{
+				int index = chainedKills - 1;
+				index = Mathf.Clamp (index, 0, chainKillMessages.Length - 1);
+				SetBestAward (chainKillMessages[index]);
+			}
 		}
 		else
 		{

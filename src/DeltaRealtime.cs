@@ -6,12 +6,4 @@ using UnityEngine;
 public static class DeltaRealtime
 {
 	public static float deltaRealtime;
-
-	public static float inverseFixedDeltaTime
-	{
-		get
-		{
-			return 1.0f / Time.fixedDeltaTime;
-		}
-	}
 }
