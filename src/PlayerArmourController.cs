@@ -191,8 +191,11 @@ public class PlayerArmourController : MonoBehaviour
 
             // Restores the unarmoured look by swapping the mesh and texture back to the default
             // kevlar.
-            kevlarMeshRenderer.sharedMesh = defaultKevlar.kevlarMesh;
-            kevlarMeshRenderer.material.SetTexture(kevlarWrapVariable, defaultKevlar.kevlarWrap);
+            if (kevlarMeshRenderer != null)
+            {
+                kevlarMeshRenderer.sharedMesh = defaultKevlar.kevlarMesh;
+                kevlarMeshRenderer.material.SetTexture(kevlarWrapVariable, defaultKevlar.kevlarWrap);
+            }
         }
     }
 

@@ -8,7 +8,7 @@ public class J20_HeroDeathTests : GameTest
 	Health health;
 
 	// The hero with what its prefab adds here: a blood pool, a blink while invulnerable, armour.
-	void Build(bool blink = false, bool armour = false)
+	void Build(bool blink = false, bool armour = false, string kevlarNode = "Kevlar")
 	{
 		HeroScene.World();
 		HeroScene.Ground(new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 10f));
@@ -35,6 +35,7 @@ public class J20_HeroDeathTests : GameTest
 		{
 			health.startingHealth = 1;
 			var controller = hero.GetComponent<PlayerArmourController>();
+			controller.kevlarMeshNodeName = kevlarNode;
 			controller.startingHelmet = HeroScene.Prefab("Helmet");
 			controller.startingKevlar = HeroScene.Prefab("Kevlar").AddComponent<PlayerKevlar>();
 			controller.defaultKevlar = HeroScene.Prefab("Shirt").AddComponent<PlayerKevlar>();
@@ -126,5 +127,13 @@ public class J20_HeroDeathTests : GameTest
 		Hit();
 		Assert.False(armour.HasArmour());
 		Assert.Equal(1f, health.HealthPoints);
+
+		// A hero without the kevlar mesh node loses the kevlar all the same.
+		Host.Reset();
+		Build(false, true, "None");
+		Host.Frame();
+		Hit(2);
+		Assert.False(hero.GetComponent<PlayerArmourController>().HasArmour());
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error"));
 	}
 }
