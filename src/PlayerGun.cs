@@ -249,9 +249,12 @@ public class PlayerGun : MonoBehaviour
     public void Start()
     {
         // Reset lighting animation
-        currentMuzzleFlash.animation.Play(currentMuzzleFlash.animation.clip.name);
-		currentMuzzleFlash.animation[currentMuzzleFlash.animation.clip.name].normalizedTime = 1.0f;
-        currentMuzzleFlash.animation.Sample();
+        if (currentMuzzleFlash != null)
+        {
+            currentMuzzleFlash.animation.Play(currentMuzzleFlash.animation.clip.name);
+            currentMuzzleFlash.animation[currentMuzzleFlash.animation.clip.name].normalizedTime = 1.0f;
+            currentMuzzleFlash.animation.Sample();
+        }
 
         // A zero rate of fire makes the interval infinite, so timed firing never triggers.
         if (rateOfFire == 0.0f)
@@ -378,17 +381,22 @@ public class PlayerGun : MonoBehaviour
 
         // If the flash animation is still playing, the texture is already swapped, so it is just
         // restarted. Otherwise the original texture is saved before the flash texture goes in.
-        if(animation[cachedMuzzleFlashAnimationName].enabled)
+        // A gun without the light animation or an Animation has no flash to play.
+        AnimationState flashLight = (animation != null) ? animation[cachedMuzzleFlashAnimationName] : null;
+        if(flashLight != null && flashLight.enabled)
         {
             animation.Stop(cachedMuzzleFlashAnimationName);
         }
-        else if(flashMaterial != null && flashMaterial.HasProperty(flashTextureVariableName))
+        else if(flashLight != null && flashMaterial != null && flashMaterial.HasProperty(flashTextureVariableName))
         {
             originalTexture = flashMaterial.GetTexture(flashTextureVariableName);
             flashMaterial.SetTexture(flashTextureVariableName, muzzleFlashTexture);
         }
                  
-        animation.Play(cachedMuzzleFlashAnimationName);
+        if (flashLight != null)
+        {
+            animation.Play(cachedMuzzleFlashAnimationName);
+        }
 
         lastFired = Time.time;
     }
@@ -399,13 +407,14 @@ public class PlayerGun : MonoBehaviour
     /// </summary>
     void LateUpdate()
     {
-        if(!animation[cachedMuzzleFlashAnimationName].enabled && originalTexture != null)
+        AnimationState flashLight = (animation != null) ? animation[cachedMuzzleFlashAnimationName] : null;
+        if(flashLight != null && !flashLight.enabled && originalTexture != null)
         {
             flashMaterial.SetTexture(flashTextureVariableName, originalTexture);           
             originalTexture = null;
         }
 
-        if (animation[cachedMuzzleFlashAnimationName].enabled && flashMaterial != null)
+        if (flashLight != null && flashLight.enabled && flashMaterial != null)
         {
              flashMaterial.SetColor(muzzleFlashColourVariableName, muzzleFlashLightColour);
         }

@@ -91,6 +91,27 @@ public class J17_ShootingTests : GameTest
 	}
 
 	[Fact]
+	public void J17_FlashParts_AGunLackingOneStillFiresAndHits()
+	{
+		// No flash effect, no light animation, no Animation on the gun.
+		for (int part = 0; part < 3; part++)
+		{
+			Host.Reset();
+			var gun = HeroScene.Gun("Pistol", 12);
+			if (part == 0) gun.muzzleFlashEffect = null;
+			if (part == 1) gun.muzzleFlashLightAnimation = null;
+			if (part == 2) Object.DestroyImmediate(gun.animation);
+			HeroScene.Build(new Vector3(-4f, 1.05f, 0f), gun);
+			var enemy = HeroScene.Enemy(new Vector3(4f, 1f, 0f), 10);
+			Host.Frame();
+			Tap(enemy.transform.position);
+			Tap(enemy.transform.position);
+			Assert.Equal(8f, enemy.HealthPoints);
+			Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error"));
+		}
+	}
+
+	[Fact]
 	public void J17_WarmUp_HeldAutomaticGunFiresFasterOnceWarmAndSpendsOneRoundPerVolley()
 	{
 		var gun = HeroScene.Gun("Minigun", 100);
