@@ -46,7 +46,7 @@ public class PlayerShooting : MonoBehaviour {
 	public float aimBlendTime = 0.1f;
 	public AnimationClip[] blockingAnimation;
 	
-	private Vector3 ballisticTarget = Vector3.zero;
+	private Queue<Vector3> ballisticTargets = new Queue<Vector3>();
 	
 	private bool jumpingPenalty = false;
 	private bool jumping = false;
@@ -244,9 +244,8 @@ public class PlayerShooting : MonoBehaviour {
 			Quaternion.identity
 			);
 		Rocket rocket = go.GetComponent<Rocket>();
-		// Runs from Invoke, so it reads ballisticTarget when it fires; with several rays in one
-		// call, every rocket uses the last ray's hit point.
-		rocket.Launch(ballisticTarget, sprayID);
+		// Runs from Invoke, once per ray hit, and takes the targets in the order they were queued.
+		rocket.Launch(ballisticTargets.Dequeue(), sprayID);
 	}
 	
 	void ShootRays(Ray[] shotRays){
@@ -340,7 +339,7 @@ public class PlayerShooting : MonoBehaviour {
 					ShootInstantRay(shootableHit, ray, shootable);
 					break;
 				case PlayerGun.ProjectileType.Ballistic:
-					ballisticTarget = hitPoint;
+					ballisticTargets.Enqueue(hitPoint);
 					Invoke("ShootBallistic", 0.01f);
 					break;
 				}
