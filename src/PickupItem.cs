@@ -98,7 +98,6 @@ public class PickupItem : MonoBehaviour {
 			infoMessage.Display(pickupMessage, true, false);
 		}
 		
-
 		SendMessage("OnPickedUp", SendMessageOptions.DontRequireReceiver);
 	}
 	
