@@ -381,6 +381,7 @@ public class MusicController : MonoBehaviour
 			{				
 				CutToNextTrack();
 				fadeState = FadeState.FadeIn;
+				fadeScale = 0;
 			}
 			SetMusicVolume();
 		}

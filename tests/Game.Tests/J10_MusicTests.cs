@@ -126,4 +126,17 @@ public class J10_MusicTests : GameTest
 		Assert.Equal("Boss", Playing(Source));
 		Assert.Equal(1f, Source.volume);
 	}
+
+	[Fact]
+	public void J10_Music_GivenTrackFadesInAndANewTrackFadesInAfterTheOldFadesOut()
+	{
+		Start();
+		music.FadeIn(new AudioClip("Boss", 60f));
+		Host.Frame();
+		Assert.Equal("Boss", Playing(Source));
+		music.FadeInNewTrack(new AudioClip("Chase", 60f), true);
+		Host.Run(2.5f);
+		Assert.Equal("Chase", Playing(Source));
+		Assert.Equal(0.5f, Source.volume, 1);
+	}
 }
