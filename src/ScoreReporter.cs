@@ -213,6 +213,12 @@ public class ScoreReporter : MonoBehaviour {
 			Debug.Log( "LoadScoreReports try load file " + scoreFileName );
 			Debug.Log( "LoadScoreReports try load file " + leaderboardFileName );
 		}
+		// A previous player's queued reports go to their own file, not to the next player's account
+		if( loadedPlayerIdentifier != null && loadedPlayerIdentifier != string.Empty ){
+			SaveScoreReports();
+			pendingScoreReports.Clear();
+			failedScoreReports.Clear();
+		}
 		// Remeber the identifier so we do not attempt to reload the same file in the same session
 		loadedPlayerIdentifier = currentPlayerIdentifier;
 		// Load pending score reports stored from a previous session

@@ -115,6 +115,23 @@ public class J03_GameCenterTests : GameTest
 	}
 
 	[Fact]
+	public void J03_GameCenter_QueuedReportsStayWithTheirPlayer()
+	{
+		GameCenterBinding.SignInForTest("player");
+		GameCenterBinding.FailReportsForTest(true);
+		var manager = Root();
+		FinishLevel3(manager, 500);
+		GameCenterBinding.FailReportsForTest(false);
+		GameCenterBinding.SignInForTest("rival");
+		manager.SetHighscore(18, 100);
+		manager.SubmitOnlineScore(18);
+		Assert.Equal("NOT RANKED", Rank(manager));
+		GameCenterBinding.SignInForTest("player");
+		FinishLevel3(manager, 0);
+		Assert.Equal(500, manager.GetChapterScoreForLevel(3));
+	}
+
+	[Fact]
 	public void J03_GameCenter_LeaderboardButtonShowsTheBoards()
 	{
 		GameCenterBinding.SignInForTest("player");
