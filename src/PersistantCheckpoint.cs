@@ -34,8 +34,13 @@ public class PersistantCheckpoint : MonoBehaviour
 	{
 		if(gameTimer == null)
 		{
-			// Looked up again because the timer from Awake belongs to the previous scene.
-			gameTimer = GameObject.FindWithTag("Timer").GetComponent<Timer>();
+			// Looked up again because the timer from Awake belongs to the previous scene; menu
+			// scenes have none.
+			GameObject timerObject = GameObject.FindWithTag("Timer");
+			if(timerObject != null)
+			{
+				gameTimer = timerObject.GetComponent<Timer>();
+			}
 		}
 
 		// Applied only when a checkpoint was both reached and requested for this load.

@@ -146,5 +146,10 @@ public class J12_CheckpointTests : GameTest
 		Host.Frame();
 		Assert.Equal(Vector3.zero, GameObject.Find("Start").transform.position);
 		Assert.True(Find<DayNightCycle>("DayNight").animation.IsPlaying("Dusk"));
+
+		// The menu has no timer; its load goes through without an error.
+		Application.LoadLevel(0);
+		Host.Frame();
+		Assert.DoesNotContain(Host.Log, l => l.StartsWith("Error"));
 	}
 }
