@@ -15,7 +15,10 @@ public class PlaySoundOnEnter : MonoBehaviour {
 	
 	void Awake() {
 		if (targetAudio == null && audioTag != null) {
-			targetAudio = GameObject.FindWithTag(audioTag).audio;
+			GameObject audioObject = GameObject.FindWithTag(audioTag);
+			if (audioObject != null) {
+				targetAudio = audioObject.audio;
+			}
 		}
 		
 		if (targetAudio == null) {
@@ -28,8 +31,7 @@ public class PlaySoundOnEnter : MonoBehaviour {
 			return;
 		}
 		
-		// targetAudio is read here before the null check below.
-		if (!playIfIsPlaying && targetAudio.isPlaying) {
+		if (!playIfIsPlaying && targetAudio != null && targetAudio.isPlaying) {
 			return;
 		}
 		
@@ -47,7 +49,7 @@ public class PlaySoundOnEnter : MonoBehaviour {
 			return;
 		}
 		
-		if (!playIfIsPlaying && targetAudio.isPlaying) {
+		if (!playIfIsPlaying && targetAudio != null && targetAudio.isPlaying) {
 			return;
 		}
 		

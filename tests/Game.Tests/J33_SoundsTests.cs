@@ -64,6 +64,10 @@ public class J33_SoundsTests : GameTest
 		flex.animationNode = Clips(bamboo, bend, release);
 		flex.collisionEnterAnimation = bend;
 		flex.CollisionExitAnimation = release;
+		var creak = bamboo.AddComponent<PlaySoundOnEnter>();
+		creak.sound = thud;
+		creak.audioTag = "Wind";
+		var bambooAudio = Speaker(bamboo);
 		bamboo.active = true;
 
 		hero.AddComponent<HeroRunner>().speed = new Vector3(5f, 0f, 0f);
@@ -77,6 +81,8 @@ public class J33_SoundsTests : GameTest
 		Host.Run(0.9f);
 		Assert.True(flex.animationNode.IsPlaying("Bend"));
 		Assert.Equal(new[] { rustle }, radioAudio.oneShots);
+		// With nothing tagged as its tag, the stem sounds from its own speaker.
+		Assert.Equal(new[] { thud }, bambooAudio.oneShots);
 		// Stopped against the stem, the hero lets it go once the bend has played.
 		Host.Run(0.7f);
 		Assert.True(flex.animationNode.IsPlaying("Release"));
