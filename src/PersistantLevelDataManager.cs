@@ -821,7 +821,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	
 	public int FirstLevelSceneIndex()
 	{
-		return levelData[0].SceneIndex;
+		return firstLevelSceneIndex;
 	}
 
 	#endregion
