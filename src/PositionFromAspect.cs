@@ -17,7 +17,7 @@ public class PositionFromAspect : MonoBehaviour {
 		
 		// Recomputes only when the aspect moves more than 0.01 from the last applied value; the
 		// starting 0 makes the first run apply.
-		if(Camera.mainCamera==null || (lastAspect <= overrideCamera.aspect+0.01f && lastAspect >= overrideCamera.aspect-0.01f)){
+		if(overrideCamera==null || (lastAspect <= overrideCamera.aspect+0.01f && lastAspect >= overrideCamera.aspect-0.01f)){
 			return;
 		}
 				
