@@ -32,16 +32,9 @@ public class PersistantCheckpoint : MonoBehaviour
 
 	void OnPersistData()
 	{
-		if(gameTimer == null)
-		{
-			// Looked up again because the timer from Awake belongs to the previous scene; menu
-			// scenes have none.
-			GameObject timerObject = GameObject.FindWithTag("Timer");
-			if(timerObject != null)
-			{
-				gameTimer = timerObject.GetComponent<Timer>();
-			}
-		}
+		// Looked up again as Awake does, because the timer from Awake belongs to the previous
+		// scene; menu scenes have none.
+		Awake();
 
 		// Applied only when a checkpoint was both reached and requested for this load.
 		if(useCheckpoint && checkpointSet)
