@@ -47,7 +47,7 @@ public class BallisticShellParameters
 		// point and physics does not move it.
 		shellInstance = ObjectPoolManager.InstantiatePooled(shell,
 		                                                     spawnPoint.position,
-		                                                     spawnPoint.rotation) as GameObject;
+		                                                     spawnPoint.rotation);
 		
 		ShellInstance.transform.parent = spawnPoint;
 		shellInstance.rigidbody.isKinematic = true;
@@ -59,7 +59,7 @@ public class BallisticShellParameters
 		{
 			trajectoryLineInstance = ObjectPoolManager.InstantiatePooled(trajectoryLine, 
 		                                            shellInstance.transform.position, 
-		                                            shellInstance.transform.rotation) as GameObject;
+		                                            shellInstance.transform.rotation);
 
 			TrajectoryLine trajectoryLineScript = trajectoryLineInstance.GetComponent<TrajectoryLine>();
 			// The line is given this object itself, not a copy, so it sees later changes to

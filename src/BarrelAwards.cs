@@ -38,7 +38,7 @@ public class BarrelAwards : MonoBehaviour {
     {
         GameObject instance = ObjectPoolManager.InstantiatePooled(message,
                                                                      worldPosition,
-                                                                     Quaternion.identity) as GameObject;
+                                                                     Quaternion.identity);
         instance.transform.parent = dynamicBin;
     }
 }

@@ -133,7 +133,7 @@ public class BlinkerParameters : MonoBehaviour
 		
 		// Create a blinker, pass it a copy of the targets array. The targets array will, at some point in the future
 		// hold a reference to an instance that no longer exists in the scene.
-		GameObject blinkerInstance = ObjectPoolManager.InstantiatePooled(blinker, transform.position, transform.rotation) as GameObject;
+		GameObject blinkerInstance = ObjectPoolManager.InstantiatePooled(blinker, transform.position, transform.rotation);
 		Blinker blinkerScript = blinkerInstance.GetComponent<Blinker>();
 
         // The Blinker is given the same array, not a copy, and Initialise then replaces its own

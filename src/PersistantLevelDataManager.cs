@@ -76,7 +76,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 	{
 		// Falls back to a fixed display name when the scene has no LevelData, so menus never show
 		// an empty title.
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -117,7 +117,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 		// A level counts as unlocked when the level before it is unlocked, so this reads the
 		// previous scene's flag.
 		levelIndex--;
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -132,7 +132,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public int GetMaxLevelMedalCount(int levelIndex)
 	{
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -168,7 +168,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public int GetMedalEarnedCount(int levelIndex, int score)
 	{
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -183,7 +183,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public string GetHeadingTopText(int levelIndex)
 	{
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data != null)
 		{
 			// A level's own heading text overrides the chapter or mission default when set.
@@ -201,7 +201,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public string GetHeadingBottomText(int levelIndex)
 	{
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data != null)
 		{
 			if(data.tallyScreenHeadingBottom != string.Empty)
@@ -219,7 +219,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public int GetMedalEarnedCount(int levelIndex)
 	{
-		SaveData data = (SaveData)Array.Find<SaveData>(scores, entry => entry.sceneIndex == levelIndex);
+		SaveData data = Array.Find<SaveData>(scores, entry => entry.sceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -229,7 +229,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 			return 0;
 		}
 		
-		LevelData l_data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData l_data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( l_data == null)
 		{
 			if(debugLevelData)
@@ -250,7 +250,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 			return overallLeaderboardID;
 		}
 
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -265,7 +265,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public int GetHighscore(int levelIndex)
 	{
-		SaveData data = (SaveData)Array.Find<SaveData>(scores, entry => entry.sceneIndex == levelIndex);
+		SaveData data = Array.Find<SaveData>(scores, entry => entry.sceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -279,7 +279,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public void UnlockLevel(int levelIndex)
 	{
-		LevelData data = (LevelData)Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
+		LevelData data = Array.Find<LevelData>(levelData, entry => entry.SceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)
@@ -294,7 +294,7 @@ public class PersistantLevelDataManager : MonoBehaviour
 
 	public void SetHighscore(int levelIndex, int newScore)
 	{
-		SaveData data = (SaveData)Array.Find<SaveData>(scores, entry => entry.sceneIndex == levelIndex);
+		SaveData data = Array.Find<SaveData>(scores, entry => entry.sceneIndex == levelIndex);
 		if( data == null)
 		{
 			if(debugLevelData)

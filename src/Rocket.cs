@@ -107,7 +107,7 @@ public class Rocket : MonoBehaviour {
 		// goes back to the pool.
 		if( !canExplode ){ return; }
 		if( explosionEffect != null ){
-			GameObject newExplosion = (GameObject)ObjectPoolManager.InstantiatePooled( explosionEffect, impact, Quaternion.identity );
+			GameObject newExplosion = ObjectPoolManager.InstantiatePooled( explosionEffect, impact, Quaternion.identity );
 			if( dynamicBin != null ){
 				newExplosion.transform.parent = dynamicBin.transform;
 			}
