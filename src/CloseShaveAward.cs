@@ -24,9 +24,9 @@ public class CloseShaveAward : MonoBehaviour
         if (otherCollider.gameObject.transform.parent != null && LayerMaskUtility.Contains(dangerBulletLayer, otherCollider.gameObject.transform.parent.gameObject.layer)
             && coverController.IgnoreCollision && coverController.IgnoreCollisionTime < closeShaveTimeThreshold)
         {
-            GameObject awardTrue = ObjectPoolManager.InstantiatePooled(closeShaveAward, transform.position + messageOffset, Quaternion.identity);
+            GameObject awardInstance = ObjectPoolManager.InstantiatePooled(closeShaveAward, transform.position + messageOffset, Quaternion.identity);
             // Spawned messages are gathered under the DynamicBin object.
-            awardTrue.transform.parent = dynamicBin;
+            awardInstance.transform.parent = dynamicBin;
         }
     }
 }

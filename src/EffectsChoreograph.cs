@@ -100,12 +100,12 @@ public class EffectsChoreograph : MonoBehaviour
     private void SpawnEffect(ChoreographedEffect effect)
     {
         // Instantiate the effect from the Object Pool
-        GameObject instPrint = ObjectPoolManager.InstantiatePooled(effect.effect, effect.spawn.position, effect.spawn.rotation);
+        GameObject effectInstance = ObjectPoolManager.InstantiatePooled(effect.effect, effect.spawn.position, effect.spawn.rotation);
         // Reparenting happens after the pooled instance is placed at the spawn point.
         if (dynamicBin != null)
         {
             // Have all spawned poolable effects be under a certain object in the hierachy
-            instPrint.transform.parent = dynamicBin.transform;
+            effectInstance.transform.parent = dynamicBin.transform;
         }
     }
 }

@@ -125,20 +125,20 @@ public class FastDigits : MonoBehaviour
 			bool zeroStart = true;
 			// Left alignment packs the significant digits into the highest slots, with leading
 			// zeros skipped instead of hidden in place.
-			int nextTondSlot = places.Count - 1;
+			int nextSlot = places.Count - 1;
 			for (int i = places.Count - 1; i >= 0; i--)
 			{
 				if(places[i] == 0 && zeroStart)
 					continue;
 				zeroStart = false;
 
-				digits[nextTondSlot].DisplayNumber = places[i];
-				nextTondSlot--;
+				digits[nextSlot].DisplayNumber = places[i];
+				nextSlot--;
 			}
 			// For zero nothing was placed, so a single 0 goes in the top slot.
 			if(zeroStart)
 			{
-				digits[nextTondSlot].DisplayNumber = 0;
+				digits[nextSlot].DisplayNumber = 0;
 			}
 		}
 	}

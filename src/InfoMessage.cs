@@ -124,8 +124,8 @@ public class InfoMessage : MonoBehaviour
         // off.
         if (queuedMessages.Count > 0 && !slideOnOff.OnScreen())
         {
-            KeyValuePair<string, bool> dmnbMsg = queuedMessages.Dequeue();
-            Display(dmnbMsg.Key, true, dmnbMsg.Value);
+            KeyValuePair<string, bool> queuedMessage = queuedMessages.Dequeue();
+            Display(queuedMessage.Key, true, queuedMessage.Value);
         }
     }
 }

@@ -158,9 +158,9 @@ public class PlayerAnimation : MonoBehaviour {
 		// speed 2 gives (2-0.5)/2 = 0.75. Returns -1 when speed is not positive.
 		float speed = animationNode[animationName].speed;
 		if (speed > 0) {
-			float time = animationNode[animationName].length;
-			float currentSpeed = animationNode[animationName].time % time;
-			float playTimeLeft = (time - currentSpeed);
+			float length = animationNode[animationName].length;
+			float currentTime = animationNode[animationName].time % length;
+			float playTimeLeft = (length - currentTime);
 			playTimeLeft /= speed;
 	
 			return playTimeLeft;

@@ -298,21 +298,21 @@ public class PlayerShooting : MonoBehaviour {
 
 					// Re-aim straight at the chosen hit to see if something on the shootable
 					// layers sits in front of it.
-					Ray neoRay = new Ray( ray.origin, (shootableHit.point-ray.origin).normalized );
+					Ray directRay = new Ray( ray.origin, (shootableHit.point-ray.origin).normalized );
 
 					RaycastHit shootableBackCheck;
-					bool checked1 = Physics.Raycast(neoRay, out shootableBackCheck, Mathf.Infinity, playerShootableLayers.value);
+					bool gotBackCheck = Physics.Raycast(directRay, out shootableBackCheck, Mathf.Infinity, playerShootableLayers.value);
 
 					// With no blocker the hit point is pushed one radius past the sphere hit, e.g.
 					// distance 10 and radius 0.5 give 10.5 along the ray.
 					float dist = shootableHit.distance+bulletRadius;
-					if(checked1)
+					if(gotBackCheck)
 						dist=shootableBackCheck.distance;
 
 					hitPoint = ray.origin + ray.direction.normalized*dist;
 
 
-					if(checked1){
+					if(gotBackCheck){
 						// Something else lies in the way, so fall back to a plain straight ray.
 						if(shootableBackCheck.collider != shootableHit.collider)
 							hitShootable = Physics.Raycast(ray, out shootableHit, Mathf.Infinity, playerShootableLayers.value);

@@ -66,7 +66,7 @@ public class UnityEvent
 		
 		for (int j = 0; j < parameterTypes.Length; ++j)
 		{
-			var parameterInfo = parameterTypes[j];
+			var parameterType = parameterTypes[j];
 			
 			if (starting == false)
             {
@@ -77,7 +77,7 @@ public class UnityEvent
                 starting = false;
             }
 			
-			message += " " + parameterInfo.Name;
+			message += " " + parameterType.Name;
 		}
 		
 		message += " )";
