@@ -255,7 +255,7 @@ public class ScoreReporter : MonoBehaviour {
 		MD5.MD5 md5 = new MD5.MD5();
 		md5.Value = loadedPlayerIdentifier;
 
-		// Store score reports to disk if there is a network connection issue other items are covered by EasyDataStore
+		// Store score reports to disk if there is a network connection issue other items are covered by EasySave
 		string scoreFileName = md5.FingerPrint + scoresFileNamePostFix;
 		string leaderboardFileName = md5.FingerPrint + leaderboardIDsFileNamePostFix;
 		// Check if there is any reason to save, all scores and leaderboards

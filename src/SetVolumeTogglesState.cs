@@ -1,6 +1,6 @@
 using UnityEngine;
 
-//This script is here in a pinch because I don't know the Script Sequencing limit doesn't affect scene specific UI (e.g UIMenuManager)
+//This script is here in a pinch because I don't know the Script Execution Order doesn't affect scene specific UI (e.g UIMenuManager)
 public class SetVolumeTogglesState : MonoBehaviour {
 	public UIToggle[] musicMuteToggles;
 	public UIToggle[] soundMuteToggles;
@@ -15,18 +15,18 @@ public class SetVolumeTogglesState : MonoBehaviour {
 	/// </summary>
 	void UpdateToggleStates(){
 		//Set music mute state
-		if( PlayerPrefs.HasKey ( "MuteMusic" ) ) {
+		if( PlayerPrefs.HasKey ( AudioConstants.playerPrefsMuteMusicID ) ) {
 			for( int i = 0; i < musicMuteToggles.Length; i++ ){
 				UIToggle toggle = musicMuteToggles[i];			
-				toggle.QuietlySetToggleState( PlayerPrefs.GetInt("MuteMusic") );
+				toggle.QuietlySetToggleState( PlayerPrefs.GetInt(AudioConstants.playerPrefsMuteMusicID) );
 			}
 		}
 		
 		//Set sound mute state
-		if( PlayerPrefs.HasKey ( "MuteAllSound" ) ) {
+		if( PlayerPrefs.HasKey ( AudioConstants.playerPrefsMuteAllSoundID ) ) {
 			for( int i = 0; i < soundMuteToggles.Length; i++ ){
 				UIToggle toggle = soundMuteToggles[i];
-				toggle.QuietlySetToggleState( PlayerPrefs.GetInt("MuteAllSound") );		
+				toggle.QuietlySetToggleState( PlayerPrefs.GetInt(AudioConstants.playerPrefsMuteAllSoundID) );		
 			}
 		}		
 
